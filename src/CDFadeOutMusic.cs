@@ -1,0 +1,15 @@
+using UnityEngine;
+
+
+public class CDFadeOutMusic : TSBaseScript
+{
+	public float fadeOutTime;
+
+
+	public override void FireAction()
+	{
+		CDStartMusic.CurrentMusicTrack = string.Empty;
+		AudioController.StopMusic();
+		FireNext();
+	}
+}

@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class FireDamage : MonoBehaviour
+{
+	public SOFireDamage soFireDamage;
+	private Dictionary<Character, float> charactersDamageTime = new Dictionary<Character, float>();
+
+	public FireDamage()
+	{
+	}
+
+	/// <summary>
+	/// Deals damage while a character stays in the trigger, at most once per dealDamageTime for
+	/// each character.
+	/// </summary>
+	public void OnTriggerStay(Collider other)
+	{
+		Character componentInParent = other.GetComponent<Character>();
+		if (componentInParent == null)
+		{
+			return;
+		}
+		if (this.charactersDamageTime.ContainsKey(componentInParent))
+		{
+			// The first contact deals damage at once; after that, a hit is skipped until
+			// dealDamageTime has passed since the last one.
+			if (Time.fixedTime - this.charactersDamageTime[componentInParent] < this.soFireDamage.dealDamageTime)
+			{
+				return;
+			}
+			this.charactersDamageTime[componentInParent] = Time.fixedTime;
+		}
+		else
+		{
+			this.charactersDamageTime.Add(componentInParent, Time.fixedTime);
+		}
+		componentInParent.Damage(this.soFireDamage.damage, 0, this);
+	}
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using Foofle;
+
+
+namespace ZENTAVIO
+{
+	public class DefaultPlatformService : BasePlatformService
+	{
+		private FilePlatformServiceDataProvider fileProvider = new FilePlatformServiceDataProvider();
+
+
+		public override void Initialize()
+		{
+			base.Initialize();
+		}
+
+
+
+		public override IPlatformServiceDataProvider GetPlatformServiceDataProvider()
+		{
+			return fileProvider;
+		}
+	}
+}
