@@ -78,14 +78,14 @@ public class AchievementsController : MonoBehaviour
     /// Read, add, write: the stored value wins over the local fallback, and with no service the
     /// read returns 0.
     /// </summary>
-    public static void AddNumberOfBarrelsDestroyed(int amount, uint playerNumber)
+    public static void AddNumberOfBarrelsDestroyed(int amount, uint playerNumber = 0)
     {
         int newValue = GetIntegerStat("num_barrels_destroyed", numBarrelsDestroyed, playerNumber) + amount;
 
         SetIntegerStat("num_barrels_destroyed", ref numBarrelsDestroyed, newValue, playerNumber);
     }
 
-    public static void AddNumberOfChestsLooted(int amount, uint playerNumber)
+    public static void AddNumberOfChestsLooted(int amount, uint playerNumber = 0)
     {
         int newValue = GetIntegerStat("num_chests_looted", numChestsLooted, playerNumber) + amount;
 
@@ -273,7 +273,7 @@ public class AchievementsController : MonoBehaviour
         }
     }
 
-    public static void AwardAchievement(string achievementIdentifier, uint playerNumber)
+    public static void AwardAchievement(string achievementIdentifier, uint playerNumber = 0)
     {
         if (PSI.Instance != null && PSI.Instance.PlayerProfile != null)
         {

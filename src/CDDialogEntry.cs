@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Serialization;
 using UnityEngine;
-using Boomlagoon.JSON;
 
 [System.Serializable]
 public class CDDialogEntry

@@ -1,5 +1,4 @@
 using System.Collections;
-using TSGame;
 using FENRIREX;
 using UnityEngine;
 

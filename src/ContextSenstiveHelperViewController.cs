@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using InControl;
 using UnityEngine;
 using FENRIREX;
-using UI;
 
 /// <summary>
 /// Shows up to two control hints; the primary slot holds actions that cannot be secondary, and the

@@ -10,7 +10,7 @@ using UnityEngine;
 /// </summary>
 public class ConversationObject : MonoBehaviour
 {
-    public SOCasualConversations.ConversationGroup conversationGroup = null;
+    public SOCasualConversations.ConversationGroup conversationGroup;
 
     [HideInInspector]
     public bool isInRange = false;

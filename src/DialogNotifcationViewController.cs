@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Linq;
-using Dialect;
 using System.Collections;
 using System.Collections.Generic;
 

@@ -28,6 +28,25 @@ public static class PlayerValues
 	/// </summary>
 	public const string NotificationSelectedSpecialSwordAttackChanged = "PlayerSelectedSpecialSwordAttackChanged";
 
+	/// <summary>
+	/// The bonus ids that IsBonusBought takes: two health and two stamina upgrades.
+	/// </summary>
+	public static class BonusType
+	{
+		public const int HpUpgrade = 0;
+		public const int HP1 = 1;
+		public const int StaminaUpgrade = 2;
+		public const int Stamina1 = 3;
+	}
+
+	/// <summary>
+	/// The HUD parts that hudFlag holds.
+	/// </summary>
+	public static class HUDEnum
+	{
+		public const TSHUD.HUDPartFlags COIN_DISPLAY = TSHUD.HUDPartFlags.Gold;
+	}
+
 	#endregion
 	
 	#region Public Fields

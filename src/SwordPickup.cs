@@ -17,7 +17,7 @@ public class SwordPickup : MonoBehaviour
             // Read before SetWeapon changes the armed state, so all three use the old value.
             PlayerValues.IsSwordFound = !script.IsArmed();
             PlayerValues.AttemptToSelectSword(true);
-            script.SetWeapon(!script.IsArmed());
+            script.SetWeapon(!script.IsArmed(), false);
             script.EnableSword(!script.IsArmed());
         }
     }

@@ -287,7 +287,7 @@ public class UpgradeField : MonoBehaviour
 
 		float sum = 0.0f;
 		
-		for (int i = 0; i < data.phases.Length; i++)
+		for (int i = 0; i < data.phases.Count; i++)
 		{
 			SOPlayerData.SpecialAttackData.AttackPhase phase = data.phases[i];
 			sum += phase.damage;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
-using Foofle;
 
 
 namespace ZENTAVIO

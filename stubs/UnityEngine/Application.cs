@@ -1,0 +1,134 @@
+// Stand-in for UnityEngine.Application: paths, the editor flag, level loading and Quit.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+
+namespace UnityEngine
+{
+	public static class Application
+	{
+		internal static string persistentDataPathValue;
+		internal static bool isEditorValue;
+		static readonly List<string> levels = new List<string>();
+		static string pendingLevel;
+		static AsyncOperation pendingOperation;
+		static bool quitPending;
+
+		public static string persistentDataPath
+		{
+			get
+			{
+				if (persistentDataPathValue == null)
+					persistentDataPathValue = Path.Combine(Directory.GetCurrentDirectory(), "persistent");
+				Directory.CreateDirectory(persistentDataPathValue);
+				return persistentDataPathValue;
+			}
+		}
+
+		/// <summary>The game's data folder: in the editor, the Assets folder, whose parent is the project.</summary>
+		public static string dataPath { get { return Path.Combine(persistentDataPath, "Assets"); } }
+		public static bool isEditor { get { return isEditorValue; } }
+		public static bool isPlaying { get { return true; } }
+		public static RuntimePlatform platform { get { return isEditorValue ? RuntimePlatform.LinuxEditor : RuntimePlatform.LinuxPlayer; } }
+		public static string loadedLevelName { get; private set; } = "";
+		public static int loadedLevel { get { return LevelIndex(loadedLevelName); } }
+		public static bool isLoadingLevel { get { return pendingLevel != null; } }
+
+		public static SystemLanguage systemLanguage
+		{
+			get
+			{
+				string english = CultureInfo.CurrentUICulture.EnglishName.Split(' ')[0];
+				return Enum.TryParse(english, out SystemLanguage language) ? language : SystemLanguage.Unknown;
+			}
+		}
+
+		static int LevelIndex(string name)
+		{
+			if (!levels.Contains(name))
+				levels.Add(name);
+			return levels.IndexOf(name);
+		}
+
+		public static void LoadLevel(string name)
+		{
+			pendingLevel = name;
+			pendingOperation = null;
+		}
+
+		public static void LoadLevel(int index)
+		{
+			LoadLevel(levels[index]);
+		}
+
+		public static AsyncOperation LoadLevelAsync(string name)
+		{
+			pendingLevel = name;
+			pendingOperation = new AsyncOperation();
+			return pendingOperation;
+		}
+
+		/// <summary>At the end of a frame: a requested level replaces the scene, and a requested quit ends the run.</summary>
+		internal static void ProcessLevelLoad()
+		{
+			if (pendingLevel != null && (pendingOperation == null || pendingOperation.allowSceneActivation))
+			{
+				string name = pendingLevel;
+				AsyncOperation op = pendingOperation;
+				pendingLevel = null;
+				pendingOperation = null;
+				loadedLevelName = name;
+				Time.LevelLoaded();
+				Debug.Log("Loaded level " + name);
+				EngineLoop.LoadLevel(LevelIndex(name));
+				if (op != null)
+					op.loaded = true;
+			}
+			if (quitPending)
+			{
+				quitPending = false;
+				EngineLoop.Quit();
+			}
+		}
+
+		public static void Quit()
+		{
+			quitPending = true;
+		}
+
+		public static void OpenURL(string url)
+		{
+			Debug.Log("OpenURL " + url);
+		}
+
+		public static void CaptureScreenshot(string filename, int superSize = 0)
+		{
+			Debug.Log("CaptureScreenshot " + filename);
+		}
+
+		internal static void ResetState()
+		{
+			loadedLevelName = "";
+			pendingLevel = null;
+			pendingOperation = null;
+			quitPending = false;
+		}
+	}
+
+	public enum RuntimePlatform
+	{
+		OSXEditor,
+		OSXPlayer,
+		WindowsPlayer,
+		WindowsWebPlayer,
+		WindowsEditor,
+		LinuxPlayer,
+		LinuxEditor
+	}
+
+	public enum SystemLanguage
+	{
+		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, Unknown
+	}
+}

@@ -1,0 +1,28 @@
+// Stand-in for UnityEngine.Color32 (engine RGBA colour value type, components 0..255).
+namespace UnityEngine
+{
+	public struct Color32
+	{
+		public byte r, g, b, a;
+
+		public Color32(byte r, byte g, byte b, byte a)
+		{
+			this.r = r; this.g = g; this.b = b; this.a = a;
+		}
+
+		public static implicit operator Color32(Color c)
+		{
+			return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
+		}
+
+		public static implicit operator Color(Color32 c)
+		{
+			return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
+		}
+
+		static byte ToByte(float f)
+		{
+			return (byte)System.MathF.Round(Mathf.Clamp(f, 0f, 1f) * 255f);
+		}
+	}
+}
