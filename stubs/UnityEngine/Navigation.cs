@@ -53,6 +53,7 @@ namespace UnityEngine
 		public bool updatePosition { get; set; } = true;
 		public bool updateRotation { get; set; } = true;
 		public bool pathPending { get { return false; } }
+		public bool isPathStale { get { return false; } }
 		public bool hasPathValue { get { return hasPath; } }
 		public Vector3 nextPosition { get; set; }
 		public Vector3 velocity { get; set; }

@@ -1,9 +1,15 @@
-// Stand-in for Unity's physics: colliders and bodies keep what is set; queries report no hits (the engine messages physics would send come from the host or a test).
+// Stand-in for Unity's physics: colliders and bodies keep what is set; OverlapSphere finds the enabled colliders of the mask's layers that reach into the sphere, rays hit nothing (the engine messages physics would send come from the host or a test).
+using System.Linq;
+
 namespace UnityEngine
 {
 	public static class Physics
 	{
-		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = -1) { return new Collider[0]; }
+		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = -1)
+		{
+			return Object.FindObjectsOfType<Collider>().Where(c => c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0
+				&& Vector3.Distance(position, c.transform.TransformPoint(c.Center)) <= radius + c.Reach).ToArray();
+		}
 		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = -1) { return new RaycastHit[0]; }
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = -1) { return new RaycastHit[0]; }
 
@@ -27,26 +33,16 @@ namespace UnityEngine
 		public bool enabled { get { return enabledValue; } set { enabledValue = value; } }
 		public bool isTrigger { get; set; }
 		public PhysicMaterial material { get; set; }
+		internal virtual Vector3 Center { get { return Vector3.zero; } }
+		internal virtual float Reach { get { return 0f; } }
 	}
 
 	public class BoxCollider : Collider
 	{
 		public Vector3 center { get; set; }
 		public Vector3 size { get; set; } = Vector3.one;
-	}
-
-	public class SphereCollider : Collider
-	{
-		public Vector3 center { get; set; }
-		public float radius { get; set; } = 0.5f;
-	}
-
-	public class CapsuleCollider : Collider
-	{
-	}
-
-	public class MeshCollider : Collider
-	{
+		internal override Vector3 Center { get { return center; } }
+		internal override float Reach { get { return Vector3.Scale(size, transform.lossyScale).magnitude / 2f; } }
 	}
 
 	public class TerrainCollider : Collider
