@@ -27,7 +27,7 @@ public class SteamCallbackHandler : MonoBehaviour
     private void OnGameLobbyJoinRequested(GameLobbyJoinRequested_t param)
     {
         // Invites are ignored outside the main menu so an active mission is not interrupted.
-        if(Application.loadedLevelName != "MainMenu") 
+        if(Application.loadedLevelName != "Main_Menu") 
         {
 			return;
 		}

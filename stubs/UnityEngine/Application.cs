@@ -26,8 +26,15 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>The game's data folder: in the editor, the Assets folder, whose parent is the project.</summary>
-		public static string dataPath { get { return Path.Combine(persistentDataPath, "Assets"); } }
+		/// <summary>The game's data folder: as in the editor, the project's Assets folder, with the project's Library folder beside it.</summary>
+		public static string dataPath
+		{
+			get
+			{
+				Directory.CreateDirectory(Path.Combine(persistentDataPath, "Library"));
+				return Directory.CreateDirectory(Path.Combine(persistentDataPath, "Assets")).FullName;
+			}
+		}
 		public static bool isEditor { get { return isEditorValue; } }
 		public static bool isPlaying { get { return true; } }
 		public static RuntimePlatform platform { get { return isEditorValue ? RuntimePlatform.LinuxEditor : RuntimePlatform.LinuxPlayer; } }
@@ -113,6 +120,7 @@ namespace UnityEngine
 			pendingLevel = null;
 			pendingOperation = null;
 			quitPending = false;
+			isEditorValue = false;
 		}
 	}
 

@@ -1,0 +1,53 @@
+using Steamworks;
+using UnityEngine;
+using Xunit;
+using ZENTAVIO;
+
+public class AchievementTests : GameTest
+{
+	static bool Unlocked(string achievement)
+	{
+		bool completed;
+		PSI.Instance.Achievements.TryGetAchievementCompleted(PSI.Instance.PlayerProfile.GetPlayerIdentifier(0), achievement, out completed);
+		return completed;
+	}
+
+	static void DestroyBarrels(int count)
+	{
+		for (int i = 0; i < count; i++)
+			AchievementsController.AddNumberOfBarrelsDestroyed(1);
+		EngineLoop.RunFrames(1);
+	}
+
+	[Fact]
+	public void FiftyBarrelsUnlockTheAchievementWhichSurvivesARestart()
+	{
+		PSI.Instance.CreateService<DefaultPlatformService, CotDGameData>();
+		DestroyBarrels(49);
+		Assert.False(Unlocked(AchievementsController.achievementDestroybarrels));
+
+		DestroyBarrels(1);
+		Assert.True(Unlocked(AchievementsController.achievementDestroybarrels));
+		Assert.False(Unlocked(AchievementsController.achievementDestroybarrels250));
+
+		EngineLoop.Reset();
+		PSI.Instance.CreateService<DefaultPlatformService, CotDGameData>();
+		Assert.True(Unlocked(AchievementsController.achievementDestroybarrels));
+	}
+
+	[Fact]
+	public void WithSteamTheStatsAndAwardsReachSteam()
+	{
+		new GameObject("SteamWorks").AddComponent<SteamManager>();
+		PSI.Instance.CreateService<SteamPlatformService, CotDGameData>();
+
+		DestroyBarrels(50);
+		AchievementsController.AwardAchievement(AchievementsController.achievementGetSword);
+
+		int barrels;
+		bool sword;
+		Assert.True(SteamUserStats.GetStat("num_barrels_destroyed", out barrels));
+		Assert.Equal(50, barrels);
+		Assert.True(SteamUserStats.GetAchievement(AchievementsController.achievementGetSword, out sword) && sword);
+	}
+}
