@@ -35,6 +35,6 @@ public class FireDamage : MonoBehaviour
 		{
 			this.charactersDamageTime.Add(componentInParent, Time.fixedTime);
 		}
-		componentInParent.Damage(this.soFireDamage.damage, 0, this);
+		componentInParent.Damage(this.soFireDamage.damage, 0, componentInParent);
 	}
 }

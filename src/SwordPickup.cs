@@ -15,10 +15,11 @@ public class SwordPickup : MonoBehaviour
         {
             PlayerValues.IsArmorEquipped = true;
             // Read before SetWeapon changes the armed state, so all three use the old value.
-            PlayerValues.IsSwordFound = !script.IsArmed();
+            bool wasArmed = script.IsArmed();
+            PlayerValues.IsSwordFound = !wasArmed;
             PlayerValues.AttemptToSelectSword(true);
-            script.SetWeapon(!script.IsArmed(), false);
-            script.EnableSword(!script.IsArmed());
+            script.SetWeapon(!wasArmed, false);
+            script.EnableSword(!wasArmed);
         }
     }
 }

@@ -13,7 +13,7 @@ namespace UnityEngine
 		static readonly List<string> levels = new List<string>();
 		static string pendingLevel;
 		static AsyncOperation pendingOperation;
-		static bool quitPending;
+		static bool quitDone;
 
 		public static string persistentDataPath
 		{
@@ -92,16 +92,17 @@ namespace UnityEngine
 				if (op != null)
 					op.loaded = true;
 			}
-			if (quitPending)
+			if (EngineLoop.QuitRequested && !quitDone)
 			{
-				quitPending = false;
+				quitDone = true;
 				EngineLoop.Quit();
 			}
 		}
 
+		/// <summary>The running frame ends, then the application quits and no further frame runs.</summary>
 		public static void Quit()
 		{
-			quitPending = true;
+			EngineLoop.QuitRequested = true;
 		}
 
 		public static void OpenURL(string url)
@@ -119,7 +120,7 @@ namespace UnityEngine
 			loadedLevelName = "";
 			pendingLevel = null;
 			pendingOperation = null;
-			quitPending = false;
+			quitDone = false;
 			isEditorValue = false;
 		}
 	}

@@ -26,7 +26,7 @@ namespace UnityEngine
 		/// <summary>Builds a level's content when it loads (levels are not written, so the host or a test supplies them).</summary>
 		public static readonly Dictionary<string, Action> LevelBuilders = new Dictionary<string, Action>();
 
-		/// <summary>Set by Application.Quit: the loop stops running frames.</summary>
+		/// <summary>Set by Application.Quit: the loop runs no further frame (the frame running when it was asked ends with the quit).</summary>
 		public static bool QuitRequested { get; internal set; }
 
 		/// <summary>Forgets every object and coroutine, as a fresh start of the player would, without sending them messages.</summary>
@@ -249,7 +249,6 @@ namespace UnityEngine
 				Send(go, "OnApplicationQuit", null, false);
 			foreach (GameObject go in objects.Where(g => g.transform.parent == null).ToList())
 				DestroyNow(go);
-			QuitRequested = true;
 		}
 
 		// ---- messages ----
