@@ -50,4 +50,16 @@ public class AchievementTests : GameTest
 		Assert.Equal(50, barrels);
 		Assert.True(SteamUserStats.GetAchievement(AchievementsController.achievementGetSword, out sword) && sword);
 	}
+
+	[Fact]
+	public void LeaderboardsAnswerThatAnUndefinedBoardIsNotFound()
+	{
+		PSI.Instance.CreateService<DefaultPlatformService, CotDGameData>();
+		LeaderboardScoreResult result = LeaderboardScoreResult.Success;
+
+		bool found = PSI.Instance.Leaderboards.TryGetScores(PSI.Instance.PlayerProfile.GetPlayerIdentifier(0), "no_such_board", LeaderboardFilterType.Global, (board, filter, answer, scores) => result = answer);
+
+		Assert.False(found);
+		Assert.Equal(LeaderboardScoreResult.LeaderboardNotFound, result);
+	}
 }
