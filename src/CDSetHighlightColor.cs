@@ -16,8 +16,8 @@ public class CDSetHighlightColor : TSBaseScript
 	{
 		Hashtable notificationTable = new Hashtable();
 		
-		// Listeners identify objects as "level_object", the same form MissionObject uses for its
-		// identifier.
+		// Listeners compare it with "level_object" made from their own name, the form MissionObject
+		// uses for its identifier (not their suffixed state identifier).
 		string targetName = string.Format("{0}_{1}", LevelLoader.LoadedLevelName, objectName);
 		notificationTable["name"] = targetName;
 		notificationTable["mouseOverColor"] = mouseOverColor;

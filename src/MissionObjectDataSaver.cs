@@ -104,7 +104,7 @@ public class MissionObjectDataSaver : MonoBehaviour
 	}
 
     /// <summary>
-    /// Writes the mission object data to the scriptable object without updating the tracked transform values.
+    /// Removes the mission object data stored under this name from the scriptable object.
     /// </summary>
 	public SOMissionObjectsData Remove()
 	{
@@ -123,9 +123,8 @@ public class MissionObjectDataSaver : MonoBehaviour
 		SOMissionObjectsData missionData = Resources.Load("MissionObjectsData") as SOMissionObjectsData;
 		if (missionData != null)
 		{
-			// InsertMissionObject is called here, so this stores the entry exactly as Save does,
-			// without touching curPos or curRot.
-			missionData.InsertMissionObject(myTrans, name, keepTracking);
+			// Only the loaded level's entry is removed; curPos and curRot are left untouched.
+			missionData.RemoveMissionObject(name);
         }
         else
         {

@@ -66,10 +66,10 @@ public class NPCHighlighting : MissionObject
 	}
 	private void OnSetHighlightColor (Notification notification)
 	{
-		// Colour updates apply only to the object whose identifier matches the "name" value.
+		// Colour updates apply only to the object whose "level_object" name matches the "name" value.
 		string name = (string)notification.Data ["name"];
 
-		if (ObjectIdentifier == name)
+		if (string.Format("{0}_{1}", LevelLoader.LoadedLevelName, gameObject.name) == name)
 		{
 			highLightMouseOverColor = (Color)notification.Data ["mouseOverColor"];
 			highLightTriggerObject = (Color)notification.Data ["enterTriggerColor"];

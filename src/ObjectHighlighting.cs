@@ -49,7 +49,7 @@ public class ObjectHighlighting : MissionObject
 	{
 		string name = (string)notification.Data ["name"];
 
-		if (ObjectIdentifier == name)
+		if (string.Format("{0}_{1}", LevelLoader.LoadedLevelName, gameObject.name) == name)
 		{
 			// Only the trigger colour is read; mouse-over and state use this same colour.
 			highLightColor = (Color)notification.Data ["enterTriggerColor"];
