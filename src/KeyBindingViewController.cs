@@ -449,43 +449,43 @@ public class KeyBindingViewController : ViewController
 
     public string KeyNextSpecialAttack_1_Text
     {
-        get { return NotPlaying ? "NONE" : GetKeyTextLabel(GetBindingString(15, 0)); }
+        get { return NotPlaying ? "NONE" : GetKeyTextLabel(GetBindingString(16, 0)); }
     }
 
     public void btn_binding1_nextspecialattack_OnClick(InteractableElement origin)
     {
-        StartCoroutine(ButtonPressedRunner(origin, 15));
+        StartCoroutine(ButtonPressedRunner(origin, 16));
     }
     
     public string KeyNextSpecialAttack_2_Text
     {
-        get { return NotPlaying ? "NONE" : GetKeyTextLabel(GetBindingString(15, 1)); }
+        get { return NotPlaying ? "NONE" : GetKeyTextLabel(GetBindingString(16, 1)); }
     }
 
     public void btn_binding2_nextspecialattack_OnClick(InteractableElement origin)
     {
-        StartCoroutine(ButtonPressedRunner(origin, 15));
+        StartCoroutine(ButtonPressedRunner(origin, 16));
     }
     
     
     public string KeyPreviousSpecialAttack_1_Text
     {
-        get { return NotPlaying ? "NONE" : GetKeyTextLabel(GetBindingString(16, 0)); }
+        get { return NotPlaying ? "NONE" : GetKeyTextLabel(GetBindingString(15, 0)); }
     }
 
     public void btn_binding1_previousspecialattack_OnClick(InteractableElement origin)
     {
-        StartCoroutine(ButtonPressedRunner(origin, 16));
+        StartCoroutine(ButtonPressedRunner(origin, 15));
     }
     
     public string KeyPreviousSpecialAttack_2_Text
     {
-        get { return NotPlaying ? "NONE" : GetKeyTextLabel(GetBindingString(16, 1)); }
+        get { return NotPlaying ? "NONE" : GetKeyTextLabel(GetBindingString(15, 1)); }
     }
 
     public void btn_binding2_previousspecialattack_OnClick(InteractableElement origin)
     {
-        StartCoroutine(ButtonPressedRunner(origin, 16));
+        StartCoroutine(ButtonPressedRunner(origin, 15));
     }
     
 
@@ -505,9 +505,9 @@ public class KeyBindingViewController : ViewController
         // start listening for button press
         var action = actionSet.Actions[index];
         currentEditingAction = action;
-        // The slot is taken from the button name: a name ending in "1" edits slot 0, and any other
-        // name edits slot 1.
-        if (origin.name.EndsWith("1"))
+        // The slot is taken from the button name: a btn_binding1_* button edits slot 0, and any
+        // other name edits slot 1.
+        if (origin.name.Contains("binding1"))
         {
             currentEditingIndex = 0;
         }

@@ -188,7 +188,7 @@ namespace FENRIREX
 					else
 					{
 						float yAxisVal = Input.GetAxis("Vertical");
-						float yAxisVal_kb = Input.GetAxis("Horizontal_Keyboard");
+						float yAxisVal_kb = Input.GetAxis("Vertical_Keyboard");
 						if (yAxisVal_kb > 0.4f || yAxisVal_kb < -0.4f)
 						{
 							yAxisVal = yAxisVal_kb;
