@@ -117,8 +117,8 @@ public class ContextSensitivityTracker : MonoBehaviour {
 
 	void SetUpgradeTips (bool active) {
 		Hashtable data = new Hashtable();	//Used to define which upgrade should be "selected" - no, bad wording - think, think.
-		// The listener reads the flag under the integer key 0, not a string key.
-		data[0] = active;
+		// The listener reads the flag under "show".
+		data["show"] = active;
 
 		NotificationCenter.PostNotification ("NotificationShowUpgradeTips", this, data);
 	}
