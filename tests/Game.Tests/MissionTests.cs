@@ -44,15 +44,6 @@ public abstract class MissionTest : SceneTest
 		return got;
 	}
 
-	/// <summary>Objectives take their containers from DialogCenter, whose Awake fails while the dialog database (issue 8) is missing; that failure is let pass.</summary>
-	protected static void StartDialogCenter()
-	{
-		System.Action<string, string> listener = Debug.Listener;
-		Debug.Listener = null;
-		Assert.NotNull(Singleton<DialogCenter>.Instance);
-		Debug.Listener = listener;
-	}
-
 	/// <summary>
 	/// The Mission1 prefab, an inactive asset: wait for the Gate trigger, wait 1 s, show the Fence,
 	/// controls on, save point Save1, show the Bridge.
@@ -164,7 +155,6 @@ public class MissionTests : MissionTest
 	[Fact]
 	public void ObjectiveCompletesAndATimerTurnsRedThenLosesTheGame()
 	{
-		StartDialogCenter();
 		List<Hashtable> ends = Record(GameEndLevelLoader.NotificationEndGame);
 		MissionTimerController.RegisterTimer("flee", "Mission1", "Flee", 31, false);
 		MissionObjectivesController.RegisterObjective("Mission1", "FindGate");

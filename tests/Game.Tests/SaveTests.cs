@@ -13,7 +13,6 @@ public class SaveTests : MissionTest
 		player.transform.position = new Vector3(4, 0, 3);
 		PlayerValues.GoldCurrency = 120;
 		PlayerValues.SetSpecialUnlocked(2);
-		StartDialogCenter();
 		MissionObjectivesController.RegisterObjective("Mission1", "OpenGate");
 		string objectives = MissionObjectivesController.ToJSON();
 		PlayerValues.fogTexture.SetPixel(1, 1, Color.white);
