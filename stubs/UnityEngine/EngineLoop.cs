@@ -29,7 +29,7 @@ namespace UnityEngine
 		/// <summary>Set by Application.Quit: the loop runs no further frame (the frame running when it was asked ends with the quit).</summary>
 		public static bool QuitRequested { get; internal set; }
 
-		/// <summary>Forgets every object and coroutine, as a fresh start of the player would, without sending them messages.</summary>
+		/// <summary>Forgets every object, coroutine, level builder and loaded asset, as a fresh start of the player would, without sending them messages.</summary>
 		public static void Reset()
 		{
 			foreach (GameObject go in objects.ToList())
@@ -41,6 +41,8 @@ namespace UnityEngine
 			objects.Clear();
 			running.Clear();
 			toDestroy.Clear();
+			LevelBuilders.Clear();
+			Resources.Forget();
 			Time.Reset();
 			Input.Reset();
 			Application.ResetState();

@@ -23,6 +23,11 @@ namespace UnityEngine
 			loaded[path] = asset;
 		}
 
+		internal static void Forget()
+		{
+			loaded.Clear();
+		}
+
 		public static Object Load(string path)
 		{
 			return Load(path, typeof(Object));
