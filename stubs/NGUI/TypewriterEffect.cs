@@ -19,11 +19,6 @@ public class TypewriterEffect : MonoBehaviour
 	bool mReset = true;
 	bool mActive;
 
-	public bool isActive
-	{
-		get { return mActive; }
-	}
-
 	void OnEnable()
 	{
 		mReset = true;

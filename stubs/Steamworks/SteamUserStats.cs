@@ -64,7 +64,6 @@ namespace Steamworks
 	public struct GameLobbyJoinRequested_t
 	{
 		public CSteamID m_steamIDLobby;
-		public CSteamID m_steamIDFriend;
 	}
 
 	public static class SteamUser

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Animator and Animation: they keep the parameters, layer weights and clip names set on them; nothing animates.
+// Stand-in for Unity's Animator and Animation: the Animator keeps the parameters set on it; nothing animates.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -6,16 +6,13 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
-		readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
 
 		/// <summary>The controller's layer names; layer 0 is the base layer.</summary>
 		public List<string> layerNames = new List<string> { "Base Layer" };
 
 		public float speed { get; set; } = 1f;
 		public Avatar avatar { get; set; }
-		public bool applyRootMotion { get; set; }
 		public Vector3 deltaPosition { get { return Vector3.zero; } }
-		public Quaternion deltaRotation { get { return Quaternion.identity; } }
 		public int layerCount { get { return layerNames.Count; } }
 
 		/// <summary>A stable hash of the name (FNV-1a), as parameter and state ids.</summary>
@@ -38,14 +35,8 @@ namespace UnityEngine
 		public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
 		public int GetInteger(int id) { return parameters.TryGetValue(id, out object v) && v is int i ? i : 0; }
 		public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
-		public void SetFloat(int id, float value) { parameters[id] = value; }
-		public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
-		public float GetFloat(int id) { return parameters.TryGetValue(id, out object v) && v is float f ? f : 0f; }
-		public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
-		public void SetTrigger(string name) { parameters[StringToHash(name)] = true; }
 		public string GetLayerName(int layerIndex) { return layerNames[layerIndex]; }
-		public void SetLayerWeight(int layerIndex, float weight) { layerWeights[layerIndex] = weight; }
-		public float GetLayerWeight(int layerIndex) { return layerWeights.TryGetValue(layerIndex, out float w) ? w : layerIndex == 0 ? 1f : 0f; }
+		public void SetLayerWeight(int layerIndex, float weight) { }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
 	}
 

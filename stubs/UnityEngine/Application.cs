@@ -40,7 +40,6 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get { return isEditorValue ? RuntimePlatform.LinuxEditor : RuntimePlatform.LinuxPlayer; } }
 		public static string loadedLevelName { get; private set; } = "";
 		public static int loadedLevel { get { return LevelIndex(loadedLevelName); } }
-		public static bool isLoadingLevel { get { return pendingLevel != null; } }
 
 		public static SystemLanguage systemLanguage
 		{
@@ -86,7 +85,6 @@ namespace UnityEngine
 				pendingLevel = null;
 				pendingOperation = null;
 				loadedLevelName = name;
-				Time.LevelLoaded();
 				Debug.Log("Loaded level " + name);
 				EngineLoop.LoadLevel(LevelIndex(name));
 				if (op != null)

@@ -67,8 +67,6 @@ namespace UnityEngine
 		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal readonly List<EngineLoop.PendingInvoke> invokes = new List<EngineLoop.PendingInvoke>();
 
-		public bool useGUILayout { get; set; }
-
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			return EngineLoop.StartCoroutine(this, routine, null);
@@ -106,12 +104,7 @@ namespace UnityEngine
 
 		public void Invoke(string methodName, float time)
 		{
-			invokes.Add(new EngineLoop.PendingInvoke { method = methodName, due = Time.time + time, repeat = -1f });
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			invokes.Add(new EngineLoop.PendingInvoke { method = methodName, due = Time.time + time, repeat = repeatRate });
+			invokes.Add(new EngineLoop.PendingInvoke { method = methodName, due = Time.time + time });
 		}
 
 		public void CancelInvoke()
@@ -122,16 +115,6 @@ namespace UnityEngine
 		public void CancelInvoke(string methodName)
 		{
 			invokes.RemoveAll(i => i.method == methodName);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return invokes.Any(i => i.method == methodName);
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
 		}
 	}
 }

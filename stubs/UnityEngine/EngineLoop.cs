@@ -12,7 +12,7 @@ namespace UnityEngine
 		internal sealed class PendingInvoke
 		{
 			public string method;
-			public float due, repeat;
+			public float due;
 		}
 
 		enum Phase { Update, Coroutines, LateUpdate, EndOfFrame }
@@ -136,10 +136,7 @@ namespace UnityEngine
 		{
 			foreach (PendingInvoke inv in mb.invokes.Where(i => i.due <= Time.time).ToList())
 			{
-				if (inv.repeat >= 0)
-					inv.due += Math.Max(inv.repeat, 1e-4f);
-				else
-					mb.invokes.Remove(inv);
+				mb.invokes.Remove(inv);
 				CallMethod(mb, inv.method, null);
 			}
 		}

@@ -46,15 +46,12 @@ namespace UnityEngine
 		Vector3 destinationValue;
 		bool hasPath, stopped;
 		public float speed { get; set; } = 3.5f;
-		public float angularSpeed { get; set; } = 120f;
-		public float acceleration { get; set; } = 8f;
 		public float stoppingDistance { get; set; }
 		public float radius { get; set; } = 0.5f;
 		public bool updatePosition { get; set; } = true;
 		public bool updateRotation { get; set; } = true;
 		public bool pathPending { get { return false; } }
 		public bool isPathStale { get { return false; } }
-		public bool hasPathValue { get { return hasPath; } }
 		public Vector3 nextPosition { get; set; }
 		public Vector3 velocity { get; set; }
 		public Vector3 steeringTarget { get { return hasPath ? destinationValue : transform.position; } }
@@ -117,11 +114,6 @@ namespace UnityEngine
 			stopped = false;
 		}
 
-		public void ResetPath()
-		{
-			hasPath = false;
-		}
-
 		void Update()
 		{
 			velocity = desiredVelocity;
@@ -136,6 +128,5 @@ namespace UnityEngine
 
 	public class NavMeshObstacle : Behaviour
 	{
-		public bool carving { get; set; }
 	}
 }

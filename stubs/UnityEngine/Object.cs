@@ -20,8 +20,6 @@ namespace UnityEngine
 			set { if (this is Component c) c.gameObject.objectName = value; else objectName = value; }
 		}
 
-		public HideFlags hideFlags { get; set; }
-
 		public int GetInstanceID()
 		{
 			return instanceId;
@@ -136,16 +134,6 @@ namespace UnityEngine
 		{
 			return FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
 		}
-	}
-
-	[Flags]
-	public enum HideFlags
-	{
-		None = 0,
-		HideInHierarchy = 1,
-		HideInInspector = 2,
-		DontSave = 52,
-		HideAndDontSave = 61
 	}
 
 	/// <summary>Copies a GameObject tree (or a component's tree) with its components and their public and serialized fields; references into the tree point at the copies.</summary>

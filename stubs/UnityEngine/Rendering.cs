@@ -9,11 +9,6 @@ namespace UnityEngine
 		Material materialValue;
 		public bool enabled { get; set; } = true;
 		public Material material { get { return materialValue ?? (materialValue = new Material()); } set { materialValue = value; } }
-		public Material sharedMaterial { get { return material; } set { material = value; } }
-	}
-
-	public class MeshRenderer : Renderer
-	{
 	}
 
 	public class SkinnedMeshRenderer : Renderer
@@ -41,10 +36,6 @@ namespace UnityEngine
 
 		public void MarkDynamic() { }
 		public void RecalculateNormals() { }
-	}
-
-	public class Shader : Object
-	{
 	}
 
 	public class Material : Object
@@ -99,11 +90,6 @@ namespace UnityEngine
 
 	public class Font : Object
 	{
-	}
-
-	public class Light : Behaviour
-	{
-		public float intensity { get; set; } = 1f;
 	}
 
 	public struct Resolution

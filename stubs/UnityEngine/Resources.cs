@@ -112,10 +112,6 @@ namespace UnityEngine
 				return property;
 			}
 		}
-
-		public static void UnloadUnusedAssets()
-		{
-		}
 	}
 
 	public class TextAsset : Object

@@ -11,10 +11,8 @@ namespace UnityEngine
 		public static float realtimeSinceStartup { get { return unscaledTime; } }
 		public static float fixedTime { get { return time; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
 		public static int frameCount { get; private set; }
 		public static float timeScale { get; set; } = 1f;
-		static float levelLoadTime;
 
 		internal static void Advance()
 		{
@@ -25,14 +23,9 @@ namespace UnityEngine
 			time += deltaTime;
 		}
 
-		internal static void LevelLoaded()
-		{
-			levelLoadTime = time;
-		}
-
 		internal static void Reset()
 		{
-			time = deltaTime = unscaledTime = unscaledDeltaTime = levelLoadTime = 0f;
+			time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
 			frameCount = 0;
 			timeScale = 1f;
 		}

@@ -1,4 +1,4 @@
-// Stand-in for XInputDotNetPure's GamePad: no pad is connected, so states report none and vibration goes nowhere.
+// Stand-in for XInputDotNetPure's GamePad: no pad is connected, so vibration goes nowhere.
 namespace XInputDotNetPure
 {
 	public enum PlayerIndex
@@ -6,14 +6,8 @@ namespace XInputDotNetPure
 		One, Two, Three, Four
 	}
 
-	public struct GamePadState
-	{
-		public bool IsConnected { get { return false; } }
-	}
-
 	public static class GamePad
 	{
-		public static GamePadState GetState(PlayerIndex playerIndex) { return new GamePadState(); }
 		public static void SetVibration(PlayerIndex playerIndex, float leftMotor, float rightMotor) { }
 	}
 }

@@ -141,7 +141,7 @@ public class CharacterTests : SceneTest
 		Player player = Scene.Player(Vector3.zero);
 		CoinPickup coin = SOGameSettings.GetLootInfo("Crate").CreateGoldDrop().GetComponent<CoinPickup>();
 		var sword = Scene.Make("SwordPickup", Vector3.right);
-		sword.AddComponent<MeshRenderer>();
+		sword.AddComponent<Renderer>();
 		sword.AddComponent<SwordPickup>();
 		sword.SetActive(true);
 		DestructableScript barrel = Scene.Barrel(new Vector3(0, 0, 1.5f));

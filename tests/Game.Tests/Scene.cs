@@ -136,7 +136,7 @@ public static class Scene
 		GameObject sword = Child("Swordsman_Sword", swordsman.characterHips.transform).gameObject;
 		sword.AddComponent<BoxCollider>().enabled = false;
 		sword.AddComponent<Rigidbody>().isKinematic = true;
-		sword.AddComponent<MeshRenderer>();
+		sword.AddComponent<Renderer>();
 		return swordsman;
 	}
 
