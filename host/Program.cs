@@ -25,6 +25,10 @@ public static class Program
 		scene.SetActive(true);
 
 		bool loaded = EngineLoop.RunUntil(() => Application.loadedLevelName == "Main_Menu", 60 * 60);
+		GameSettings settings = Singleton<GameSettings>.Instance;
+		Console.WriteLine("Settings: " + Application.persistentDataPath + "/Settings.SET, music " + settings.MusicVolume + ", sfx " + settings.SfxVolume + ", quality " + settings.QualityIndex);
+		Console.WriteLine("Platform service: " + ZENTAVIO.PSI.Instance.PlatformService.GetType().Name);
+		Console.WriteLine("Logos shown: " + (logos.isDoneShowing ? string.Join(", ", logos.logos.ConvertAll(logo => logo.name)) : "not yet"));
 		Console.WriteLine(loaded ? "Main_Menu loaded after " + Time.frameCount + " frames." : "Main_Menu was not loaded.");
 		return loaded ? 0 : 1;
 	}
