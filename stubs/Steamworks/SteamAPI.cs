@@ -186,11 +186,6 @@ namespace Steamworks
 		{
 			return m_SteamID.GetHashCode();
 		}
-
-		public override string ToString()
-		{
-			return m_SteamID.ToString();
-		}
 	}
 
 	public struct SteamLeaderboard_t

@@ -206,11 +206,6 @@ namespace UnityEngine
 			return EngineLoop.AllObjects().FirstOrDefault(go => go.name == name && go.activeInHierarchy);
 		}
 
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			return FindGameObjectsWithTag(tag).FirstOrDefault();
-		}
-
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			return EngineLoop.AllObjects().Where(go => go.tag == tag && go.activeInHierarchy).ToArray();

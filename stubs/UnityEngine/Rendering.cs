@@ -40,10 +40,8 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 		public Color color { get; set; } = Color.white;
-		public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
-		public float GetFloat(string propertyName) { return floats.TryGetValue(propertyName, out float v) ? v : 0f; }
+		public void SetFloat(string propertyName, float value) { }
 	}
 
 	public class Camera : Behaviour
