@@ -67,7 +67,7 @@ public class AchievementsController : MonoBehaviour
     public const int RequiredKillsInOneBlow = 4;
     public const int RequiredKillsInOneMinute = 10;
     /// <summary>
-    /// AllChestsLooted compares with &gt;, so 43 chests are needed to award it.
+    /// AllChestsLooted awards it once this many chests are looted.
     /// </summary>
     public const int RequiredLootChestsForAll = 42;
     private const int RequiredPOIsForAll = 14;
@@ -155,7 +155,7 @@ public class AchievementsController : MonoBehaviour
 
     public static void AllChestsLooted(int amountOfChestsLooted, uint playerNumber = 0)
     {
-        if (amountOfChestsLooted > RequiredLootChestsForAll)
+        if (amountOfChestsLooted >= RequiredLootChestsForAll)
         {
             AwardAchievement(achievementLootChestsAll, playerNumber);
         }

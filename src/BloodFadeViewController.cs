@@ -84,10 +84,8 @@ public class BloodFadeViewController : ViewController
 		
 		while (gameObject.activeSelf)
 		{
-			// The shown value only advances on frames where the real health differs from the last
-			// sample, so a single change is eased for one frame and then held until health changes
-			// again.
-			if (healthPercentage == player.GetHealthPercentage())
+			// The shown value advances on every frame until it has reached the real health.
+			if (healthShowedPercentage == player.GetHealthPercentage())
 			{
 				yield return null;
 				continue;

@@ -40,8 +40,12 @@ public class CDCameraCompent : MonoBehaviour
 		string name = notification.Data [0] as string;
 		if(name == null || name != this.name)
 		{
-			// Any other name, including empty, returns the camera to the player.
-			playerCamera.TransferCameraFromObject();
+			// A name that no camera has, including empty, returns the camera to the player; another
+			// camera's name is left to that camera.
+			if(!System.Array.Exists(FindObjectsOfType<CDCameraCompent>(), camera => camera.name == name))
+			{
+				playerCamera.TransferCameraFromObject();
+			}
 		}
 		else
 		{		

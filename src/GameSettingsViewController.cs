@@ -791,6 +791,7 @@ public class GameSettingsViewController : ViewController
 				}
 			}
 
+			applyingFromBack = false;
 			return;
 		}
 

@@ -230,12 +230,12 @@ public class MessagesPopupViewController : ViewController
 
     private IEnumerator CountDownRunner()
     {
-        // Counts down with scaled time, so the countdown stops while Time.timeScale is zero; when
+        // Counts down with unscaled time, so the countdown also runs while the game is paused; when
         // it reaches zero the cancel action runs as if the player had declined.
         float time = this.countDown;
         while(time > 0)
         {
-            time -= Time.deltaTime;
+            time -= Time.unscaledDeltaTime;
             // runnerMessages is used as a format string with the whole seconds left as {0}; the
             // cast truncates, so 2.7 seconds left shows as 2 and the last fraction of a second
             // shows 0.

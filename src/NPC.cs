@@ -142,7 +142,7 @@ public class NPC : Character
 
 		PlayHitSound();
 
-		if (enemy == null && !disableAttackBehaviour && !IsVillager && !ignoreEnemies && !inDialog)
+		if (enemy == null && attacker != this && !disableAttackBehaviour && !IsVillager && !ignoreEnemies && !inDialog)
 		{
 			SetEnemy(attacker);
 			UpdateDistanceToEnemy();

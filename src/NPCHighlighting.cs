@@ -66,10 +66,12 @@ public class NPCHighlighting : MissionObject
 	}
 	private void OnSetHighlightColor (Notification notification)
 	{
-		// Colour updates apply only to the object whose "level_object" name matches the "name" value.
+		// Colour updates apply only to the object whose "level_object" name matches the "name" value;
+		// an NPC is matched by its name before the "::State" suffix.
 		string name = (string)notification.Data ["name"];
+		NPC npc = npcCharacter as NPC;
 
-		if (string.Format("{0}_{1}", LevelLoader.LoadedLevelName, gameObject.name) == name)
+		if (string.Format("{0}_{1}", LevelLoader.LoadedLevelName, npc != null ? npc.PrefixName : gameObject.name) == name)
 		{
 			highLightMouseOverColor = (Color)notification.Data ["mouseOverColor"];
 			highLightTriggerObject = (Color)notification.Data ["enterTriggerColor"];

@@ -309,13 +309,8 @@ public abstract class PlayerCombatController : MonoBehaviour
                         killCounter++;
                     }
                 }
-                else
-                {
-                    // Reached for every collider that is not an enemy NPC, reporting the kills
-                    // counted so far; enemy hits themselves never report here.
-                    AchievementsController.KilledInOneBlow(killCounter, 0);
-                }
             }
+            AchievementsController.KilledInOneBlow(killCounter, 0);
 
             if (didHitEnemy && isPlayer)
             {

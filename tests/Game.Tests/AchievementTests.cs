@@ -36,6 +36,19 @@ public class AchievementTests : GameTest
 	}
 
 	[Fact]
+	public void LootingTheLastOfTheRequiredChestsUnlocksTheAchievement()
+	{
+		PlayerValues.Reset();
+		PSI.Instance.CreateService<DefaultPlatformService, CotDGameData>();
+		for (int i = 1; i < AchievementsController.RequiredLootChestsForAll; i++)
+			PlayerValues.StoreLootedChest("Chest_" + i);
+		Assert.False(Unlocked(AchievementsController.achievementLootChestsAll));
+
+		PlayerValues.StoreLootedChest("Chest_last");
+		Assert.True(Unlocked(AchievementsController.achievementLootChestsAll));
+	}
+
+	[Fact]
 	public void WithSteamTheStatsAndAwardsReachSteam()
 	{
 		new GameObject("SteamWorks").AddComponent<SteamManager>();

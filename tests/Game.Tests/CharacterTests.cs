@@ -306,6 +306,45 @@ public class CharacterTests : SceneTest
 	}
 
 	[Fact]
+	public void QuickBlowKillingFourIsAnAchievementToo()
+	{
+		Scene.Camera();
+		Scene.Terrain();
+		PSI.Instance.CreateService<DefaultPlatformService, CotDGameData>();
+		Player player = Scene.Player(Vector3.zero);
+		foreach (Swordsman enemy in Enumerable.Range(0, 4).Select(i => Scene.Swordsman(new Vector3(i * 0.4f - 0.6f, 0, 1.5f))))
+		{
+			enemy.health = 5;
+			enemy.characterHips.layer = 8;
+		}
+		EngineLoop.RunFrames(2);
+
+		player.SendMessage("OnDoDamage", 1);
+
+		bool done;
+		PSI.Instance.Achievements.TryGetAchievementCompleted(Me, AchievementsController.achievementKillingBlow4, out done);
+		Assert.True(done);
+	}
+
+	[Fact]
+	public void BurntEnemyStillTurnsOnThePlayer()
+	{
+		Scene.Camera();
+		Player player = Scene.Player(new Vector3(0, 0, 50));
+		Swordsman enemy = Scene.Swordsman(Vector3.zero);
+		var fire = new GameObject("Fire").AddComponent<FireDamage>();
+		fire.soFireDamage = ScriptableObject.CreateInstance<SOFireDamage>();
+		EngineLoop.RunFrames(1);
+
+		fire.SendMessage("OnTriggerStay", enemy.collider);
+		Assert.Equal(50 - fire.soFireDamage.damage, enemy.health);
+		player.transform.position = new Vector3(0, 0, 1.2f);
+		float health = player.health;
+
+		Assert.True(EngineLoop.RunUntil(() => player.health < health, 300));
+	}
+
+	[Fact]
 	public void FireHurtsWhoStaysInItOncePerDamageTime()
 	{
 		Scene.Camera();

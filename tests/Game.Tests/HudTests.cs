@@ -55,6 +55,25 @@ public class HudTests : SceneTest
 	}
 
 	[Fact]
+	public void BloodOverlayEasesToTheHealthLeftAfterAHit()
+	{
+		Scene.Camera();
+		Player player = Scene.Player(Vector3.zero);
+		var blood = Menus.Screen<BloodFadeViewController>("BloodFade");
+		var fade = new BloodFadeViewController.FadeTexture { Texture = Menus.Add<UITexture>(blood, "tex_blood"), FadeCurve = Curves.Of(0, 0, 1, 1) };
+		blood.FadeTextures.Add(fade);
+		blood.getHitCurve = blood.animadedCurve = blood.soundCurve = Curves.Of(0, 0, 1, 1);
+		blood.getHitTexture = Menus.Add<UITexture>(blood, "tex_hit");
+		blood.gameObject.SetActive(true);
+		EngineLoop.RunFrames(2);
+
+		player.health = 45;
+		EngineLoop.RunFrames(60);
+
+		Assert.Equal(fade.FadeCurve.Evaluate(0.55f), fade.Texture.alpha, 3);
+	}
+
+	[Fact]
 	public void GoldRollsUpTheChestsAreCountedAndTheVersionShows()
 	{
 		Scene.Chest("Chest_1", Vector3.zero).isOpened = true;

@@ -235,19 +235,42 @@ public class MissionTests : MissionTest
 	}
 
 	[Fact]
-	public void HighlightColourStepReachesTheNamedObject()
+	public void HighlightColourStepReachesTheNamedObjectOrNpc()
 	{
 		GameObject chest = Scene.Make("Chest", Vector3.zero);
 		var highlighting = chest.AddComponent<ObjectHighlighting>();
 		chest.SetActive(true);
+		var villager = Scene.Npc<Villager>("Rintsje", Vector3.right, false).gameObject.AddComponent<NPCHighlighting>();
 		EngineLoop.RunFrames(1);
 		var step = new GameObject("Colour").AddComponent<CDSetHighlightColor>();
-		step.objectName = "Chest";
-		step.enterTriggerColor = Color.red;
+		step.enterTriggerColor = step.mouseOverColor = Color.red;
 
-		step.FireAction();
+		foreach (string name in new[] { "Chest", "Rintsje" })
+		{
+			step.objectName = name;
+			step.FireAction();
+		}
 
 		Assert.Equal(Color.red, highlighting.highLightColor);
+		Assert.Equal(Color.red, villager.highLightMouseOverColor);
+	}
+
+	[Fact]
+	public void SwitchCameraStepMovesTheCameraToTheNamedCameraOrBackToThePlayer()
+	{
+		PlayerCamera rig = Scene.Camera();
+		Transform camera = rig.transform.Find("Camera");
+		Transform gate = new GameObject("CamGate").AddComponent<CDCameraCompent>().transform;
+		Transform bridge = new GameObject("CamBridge").AddComponent<CDCameraCompent>().transform;
+		EngineLoop.RunFrames(2);
+		var step = new GameObject("Switch").AddComponent<TSSwitchCamera>();
+
+		foreach (Transform target in new[] { bridge, gate, null })
+		{
+			step.cameraName = target == null ? "Nowhere" : target.name;
+			step.FireAction();
+			Assert.Same(target ?? rig.transform, camera.parent);
+		}
 	}
 
 	[Fact]

@@ -9,8 +9,8 @@ public class OptionsTests : SceneTest
 	GameSettingsViewController options;
 	MessagesPopupViewController popup;
 
-	/// <summary>The options screen with its rows, opened from the main menu.</summary>
-	MainMenuViewController OpenOptions()
+	/// <summary>The options screen with its rows.</summary>
+	void BuildOptions()
 	{
 		options = Menus.Screen<GameSettingsViewController>("Options", "btn_apply", "btn_default", "btn_back", "btn_key_binding", "btn_quality_arrow_right", "arrow_right", "btn_windowed_checkbox_unchecked", "resolution", "quality", "language");
 		options.gameObject.AddComponent<UIPanel>();
@@ -30,6 +30,12 @@ public class OptionsTests : SceneTest
 		foreach (UISlider slider in new[] { options.musicSlider, options.sfxSlider })
 			slider.thumb = Menus.Child(slider.gameObject, "thumb", typeof(UISprite), typeof(SelectableImageButton), typeof(InteractableElement)).transform;
 		EventDelegate.Add(options.musicSlider.onChange, () => options.OnMusicValueChanged(UIProgressBar.current.value));
+	}
+
+	/// <summary>The options screen, opened from the main menu.</summary>
+	MainMenuViewController OpenOptions()
+	{
+		BuildOptions();
 		MainMenuViewController menu = Menus.MainMenu(options);
 		popup = options.messagesPopupViewController = menu.messagePopupViewController;
 		options.mainMenuViewController = menu;
@@ -79,6 +85,30 @@ public class OptionsTests : SceneTest
 	}
 
 	[Fact]
+	public void FromThePausePanelTheScreenChangeStillRevertsWhenTheCountdownRunsOut()
+	{
+		Scene.Camera();
+		Scene.Player(Vector3.zero);
+		BuildOptions();
+		popup = options.messagesPopupViewController = Menus.Popup();
+		var pause = Menus.Screen<PauseViewController>("PausePanel", "btn_options");
+		pause.confirmQuitViewController = Menus.Screen<ConfirmQuitViewController>("ConfirmQuit");
+		pause.gameSettingsViewController = options;
+		pause.gameObject.SetActive(true);
+		Menus.Press(KeyCode.Escape);
+		EngineLoop.RunFrames(30);
+		Menus.Click(pause, "btn_options");
+
+		Menus.Click(options, "btn_windowed_checkbox_unchecked", 0);
+		Menus.Click(options, "btn_apply", 60);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.False(GameSettings.Instance.IsFullScreen);
+		EngineLoop.RunFrames(15 * 60);
+
+		Assert.True(GameSettings.Instance.IsFullScreen);
+	}
+
+	[Fact]
 	public void ResetAsksThenRestoresTheDefaults()
 	{
 		GameSettings.Instance.MusicVolume = 0.3f;
@@ -107,6 +137,14 @@ public class OptionsTests : SceneTest
 		Assert.True(menu.gameObject.activeSelf);
 		GameSettings.Instance.LoadSavedSettings();
 		Assert.Equal(0.5f, GameSettings.Instance.MusicVolume);
+
+		// A later screen change still asks to be kept, and reverts unanswered.
+		Menus.Click(menu, "btn_options");
+		Menus.Click(options, "btn_windowed_checkbox_unchecked", 0);
+		Menus.Click(options, "btn_apply", 60);
+		Assert.True(popup.gameObject.activeSelf);
+		EngineLoop.RunFrames(15 * 60);
+		Assert.True(GameSettings.Instance.IsFullScreen);
 	}
 
 	KeyBindingViewController keys;
