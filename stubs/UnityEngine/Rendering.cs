@@ -1,4 +1,4 @@
-// Stand-in for Unity's rendering side (renderers, meshes, materials, cameras, particles, terrain, screen, quality, cursor, GUI, gizmos): plain holders that keep what is set and give it back; nothing is drawn.
+// Stand-in for Unity's rendering side (renderers, meshes, materials, cameras, particles, terrain, screen, quality, cursor, GUI, gizmos): plain holders that keep what is set and give it back; a camera casts rays through screen points; nothing is drawn.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -51,9 +51,12 @@ namespace UnityEngine
 		/// <summary>The first enabled camera tagged MainCamera.</summary>
 		public static Camera main { get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera")); } }
 
+		/// <summary>The ray from the camera through the screen point, for a perspective view whose vertical angle is fieldOfView.</summary>
 		public Ray ScreenPointToRay(Vector3 position)
 		{
-			return new Ray(transform.position, transform.forward);
+			float perPixel = System.MathF.Tan(fieldOfView * Mathf.PI / 360f) / (Screen.height / 2f);
+			Vector3 through = new Vector3((position.x - Screen.width / 2f) * perPixel, (position.y - Screen.height / 2f) * perPixel, 1f);
+			return new Ray(transform.position, transform.rotation * through);
 		}
 	}
 

@@ -5,7 +5,7 @@ using ZENTAVIO;
 
 public class CharacterTests : SceneTest
 {
-	/// <summary>What MouseController does when a click lands on the target (rays hit nothing here).</summary>
+	/// <summary>What MouseController does when a click lands on the target (these scenes have no UICamera, so the mouse casts no ray).</summary>
 	static void Click(Player player, Component target, bool heavy)
 	{
 		var mouse = player.GetComponent<MouseController>();

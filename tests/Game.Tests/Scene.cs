@@ -63,10 +63,12 @@ public static class Scene
 		return rig;
 	}
 
-	/// <summary>A flat terrain, which the blood decals of the dead need.</summary>
+	/// <summary>A flat terrain with its collider, which the blood decals of the dead and the mouse's clicks need.</summary>
 	public static Terrain Terrain()
 	{
-		return new GameObject("Terrain").AddComponent<Terrain>();
+		var go = new GameObject("Terrain");
+		go.AddComponent<TerrainCollider>();
+		return go.AddComponent<Terrain>();
 	}
 
 	/// <summary>Pier, facing +z, unarmed, with one quick and one heavy attack for each weapon.</summary>
