@@ -358,7 +358,7 @@ public class MouseController : InputController
 				}
 				break;
 			case MouseCommands.Move:
-				if( tempCommand != MouseCommands.Shop && currentCommand != MouseCommands.Pickup && currentCommand != MouseCommands.Talk )
+				if( currentCommand != MouseCommands.Shop && currentCommand != MouseCommands.Pickup && currentCommand != MouseCommands.Talk )
 				{
 					// Once a terrain hit is chosen for Move, a later non-terrain Move hit is
 					// skipped, so the marker stays on the ground and not on props above it.

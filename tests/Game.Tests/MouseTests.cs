@@ -39,6 +39,10 @@ public class MouseTests : SceneTest
 		barrel.mouseCollider = MouseCollider(barrel, "Default");
 		TreasureChest chest = Scene.Chest("Chest_1", new Vector3(-4, 0, -1));
 		chest.mouseCollider = MouseCollider(chest, "Default");
+		Villager trader = Scene.Npc<Villager>("Trader", new Vector3(4, 0, -1), false);
+		Menus.Add<PlayerUseRadiusInformer>(trader, "UseRadius");
+		trader.gameObject.AddComponent<Shopkeeper>();
+		MouseCollider(trader, "MouseOnly");
 		PlayerValues.QuickAttackUnlocked = true;
 		var commands = new List<MouseController.MouseCommands>();
 		var listener = new GameObject("listener").AddComponent<MonoBehaviour>();
@@ -52,6 +56,9 @@ public class MouseTests : SceneTest
 		EngineLoop.SetMousePosition(OnScreen(barrel.transform.position + Vector3.up));
 		EngineLoop.RunFrames(1);
 		Assert.Equal(MouseController.MouseCommands.Attack, commands[commands.Count - 1]);
+		EngineLoop.SetMousePosition(OnScreen(trader.transform.position + Vector3.up)); // the ground behind is hit too
+		EngineLoop.RunFrames(1);
+		Assert.Equal(MouseController.MouseCommands.Shop, commands[commands.Count - 1]);
 
 		var ground = new Vector3(-4, 0, 3);
 		EngineLoop.SetMousePosition(OnScreen(ground));
