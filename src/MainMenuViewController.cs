@@ -146,6 +146,7 @@ public class MainMenuViewController : ViewController {
 		}
 		else
 		{
+			isStarting = true;
 			Singleton<GameState>.Instance.ResetGameStates();
 			LoadLevelStartGame.CreateAndLoadScene(fadeTexture);
 			AnalyticsWrapper.OnGameStarted(false);

@@ -263,6 +263,8 @@ namespace FENRIREX
 					continue;
 				}
 
+				cell.transform.localPosition = targetPos;
+
 				if (cell.interactableElement == null)
 				{
 					continue;
@@ -276,14 +278,12 @@ namespace FENRIREX
 				{
 					cell.interactableElement.tabIndex = -1;
 				}
-
-				cell.transform.localPosition = targetPos;
 			}
 
 			// Cells left in the pool after this pass were not reused and are hidden and removed
 			// from tab order.
 			cellPool.ForEach(x => x.gameObject.SetActive(false));
-			cellPool.ForEach(x => x.interactableElement.tabIndex = -1);
+			cellPool.ForEach(x => { if (x.interactableElement != null) x.interactableElement.tabIndex = -1; });
 
 			// Initial culling uses the unenlarged view bounds; Update later applies the enlarged
 			// ones.

@@ -126,7 +126,9 @@ public class MenuTests : SceneTest
 		Assert.Same(Menus.Find<InteractableElement>(menu, "btn_options"), menu.CurrentlySelectedElement);
 
 		Menus.Click(menu, "btn_newgame", 0);
+		Menus.Click(menu, "btn_newgame", 0);
 
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<LoadLevelStartGame>());
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "Piers_Farm_01", 300));
 	}
 
@@ -227,5 +229,30 @@ public class MenuTests : SceneTest
 		EngineLoop.SetAxis("Vertical_Keyboard", 0f);
 		Menus.Press(KeyCode.UpArrow);
 		Assert.Same(top, screen.CurrentlySelectedElement);
+	}
+
+	[Fact]
+	public void AListPlacesItsRowsAndARebuildWithFewerRowsHidesTheRest()
+	{
+		GameObject go = Scene.Make("List", Vector3.zero);
+		go.AddComponent<UIPanel>().clipSize = new Vector2(200, 100);
+		go.AddComponent<UIScrollView>().movement = UIScrollView.Movement.Vertical;
+		var list = go.AddComponent<ListView>();
+		go.SetActive(true);
+		var prefab = Scene.Make("Cell", Vector3.zero).AddComponent<ListViewCell>();
+		var cells = new ListViewCell[4];
+		int rows = 4;
+		list.numberOfRowsForListView = l => rows;
+		list.sizeForCell = (l, i) => new Vector2(100, 50);
+		list.cellForRowAtIndex = (l, i) => { cells[i] = l.DequeueOrCreateListViewCell(prefab); cells[i].name = i.ToString(); return cells[i]; };
+
+		list.UpdateList();
+		Assert.Equal(new Vector3(50, -50, 0), cells[1].transform.localPosition);
+		Assert.False(cells[3].gameObject.activeSelf);
+
+		rows = 2;
+		list.UpdateList();
+		Assert.True(cells[1].gameObject.activeSelf);
+		Assert.False(cells[2].gameObject.activeSelf);
 	}
 }
