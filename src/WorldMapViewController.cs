@@ -30,6 +30,7 @@ public class WorldMapViewController : ViewController
 	public float fogUpdateInterval = 1.0f;
 	private float fogUpdateTimer = 0.0f;
 	private bool isWorldmapLoaded = false;
+	private Coroutine fadeRoutine;
 
 	/// <summary>
 	/// Start runs as a coroutine because the fog setup must wait for PlayerValues.fogTexture to
@@ -221,10 +222,11 @@ public class WorldMapViewController : ViewController
 		if (value && isWorldmapActive)
 		{
 			// Stops a running fade so its completion callback cannot reactivate or hide the widget
-			// after this call.
-			StopAllCoroutines();
+			// after this call; Start keeps waiting for the fog texture.
+			if (fadeRoutine != null) StopCoroutine(fadeRoutine);
 			HideMap();
 			GameController.Instance.Unpause ();
+			AudioController.SetGlobalVolume(1.0f);
 		}
 	}
 
@@ -239,7 +241,7 @@ public class WorldMapViewController : ViewController
 		{
 			return;
 		}
-		StopAllCoroutines();
+		if (fadeRoutine != null) StopCoroutine(fadeRoutine);
 		// A missing "show" value is treated as a request to close.
 		bool showWorldMap = notification.Data ["show"] == null ? false : (bool)notification.Data ["show"];
 		
@@ -329,7 +331,7 @@ public class WorldMapViewController : ViewController
 		// Controls are disabled for the duration of the fade and re-enabled only in its completion
 		// callback.
 		GameState.Instance.EnableControls = false;
-		StartCoroutine(ViewControllerFadeRoutine(worldMapWidget, 1.0f, delegate {
+		fadeRoutine = StartCoroutine(ViewControllerFadeRoutine(worldMapWidget, 1.0f, delegate {
 			GameState.Instance.EnableControls = true;
 		}));
 
@@ -347,7 +349,7 @@ public class WorldMapViewController : ViewController
 		isWorldmapActive = false;
 
 		GameState.Instance.EnableControls = false;
-		StartCoroutine(ViewControllerFadeRoutine(worldMapWidget, 0.0f, delegate {
+		fadeRoutine = StartCoroutine(ViewControllerFadeRoutine(worldMapWidget, 0.0f, delegate {
 			worldMapWidget.gameObject.SetActive(false);
 			GameState.Instance.EnableControls = true;
 		}));

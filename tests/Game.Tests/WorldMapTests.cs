@@ -97,4 +97,21 @@ public class WorldMapTests : MissionTest
 		Assert.Equal(Vector3.zero, markers.playerIndicator.transform.localPosition);
 		Assert.Equal(1f, Fog(PlayerValues.fogTexture, new Vector3(50, 0, 50)));
 	}
+
+	[Fact]
+	public void TheMapOpenedBeforeTheFogIsSetClearsItOnceItIs()
+	{
+		StartNewGame();
+		GameState.Instance.EnableControls = true;
+		player.transform.position = new Vector3(25, 0, 75);
+		Texture2D fog = PlayerValues.fogTexture;
+		PlayerValues.fogTexture = null;
+		BuildMap();
+		NotificationCenter.PostNotification(WorldMapViewController.NotificationShowWorldMap, player, new System.Collections.Hashtable { { "show", true } });
+		EngineLoop.RunFrames(20);
+
+		PlayerValues.fogTexture = fog;
+		EngineLoop.RunFrames(3);
+		Assert.Equal(0f, Fog(fog, player.transform.position));
+	}
 }
