@@ -61,12 +61,12 @@ public class GoldViewController : FENRIREX.ViewController {
             }
 
             if (PlayerValues.GoldCurrency < goldAmountShowed) {
-                // The step is truncated to an int, so with fillRate 10 at 60 fps (10 * 0.0167 ≈
-                // 0.17) it becomes 0 and the label stops moving; the clamp keeps the count from
-                // passing the target.
-                goldAmountShowed = Mathf.Clamp(goldAmountShowed - (int)(fillRate * Time.deltaTime), goldAmount, goldAmountShowed);
+                // The step is truncated to an int but is at least 1, so with fillRate 10 at 60 fps
+                // (10 * 0.0167 ≈ 0.17) the label still moves one a frame; the clamp keeps the count
+                // from passing the target.
+                goldAmountShowed = Mathf.Clamp(goldAmountShowed - Mathf.Max(1, (int)(fillRate * Time.deltaTime)), goldAmount, goldAmountShowed);
             } else {
-                goldAmountShowed = Mathf.Clamp(goldAmountShowed + (int)(fillRate * Time.deltaTime), goldAmountShowed, goldAmount);
+                goldAmountShowed = Mathf.Clamp(goldAmountShowed + Mathf.Max(1, (int)(fillRate * Time.deltaTime)), goldAmountShowed, goldAmount);
             }
 
             goldLabel.text = goldAmountShowed.ToString();

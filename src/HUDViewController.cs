@@ -41,6 +41,8 @@ public class HUDViewController : MonoBehaviour
         NotificationCenter.AddObserver(this, "NotificationDialogDone", OnDialogDone);
 
         NotificationCenter.AddObserver(this, "NotificationShowPausePanel", OnShowPause);
+        // The quit confirm's No resumes the game without a pause-close notification.
+        NotificationCenter.AddObserver(this, "NotificationUnlockWorldMap", OnPauseQuitCancelled);
 
         NotificationCenter.AddObserver(this, "NotificationShowWorldMap", OnShowWorldMap);
 
@@ -69,6 +71,7 @@ public class HUDViewController : MonoBehaviour
         NotificationCenter.RemoveObserver(this, "NotificationShowDialog", OnDialogShowing);
         NotificationCenter.RemoveObserver(this, "NotificationDialogDone", OnDialogDone);
         NotificationCenter.RemoveObserver(this, "NotificationShowPausePanel", OnShowPause);
+        NotificationCenter.RemoveObserver(this, "NotificationUnlockWorldMap", OnPauseQuitCancelled);
         NotificationCenter.RemoveObserver(this, "NotificationShowWorldMap", OnShowWorldMap);
         NotificationCenter.RemoveObserver(this, "NotificationShowGameOverPanel", ShowGameOver);
     }
@@ -88,7 +91,12 @@ public class HUDViewController : MonoBehaviour
             return;
         }
 
-        // Pause always shows the HUD parts in hudFlag; its data is not read.
+        // Opening the pause panel hides the HUD parts in hudFlag, and closing it shows them again.
+        ShowHideHUDPart(!(bool)notification.Data["show"]);
+    }
+
+    private void OnPauseQuitCancelled(Notification notification)
+    {
         ShowHideHUDPart();
     }
 

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using Xunit;
 
@@ -87,7 +88,6 @@ public class HudTests : SceneTest
 		UILabel goldLabel = Menus.Add<UILabel>(gold, "lbl_gold");
 		Menus.Add<UISprite>(gold, "img_gold_icon");
 		gold.goldIconAnimationCurve = Curves.Of(0, 0, 0.5f, 0);
-		gold.fillRate = 600; // 10 a frame; the default 10 rounds to 0 a frame and never rolls
 		var version = Menus.Screen<VersionViewController>("version");
 		version.versionLabel = Menus.Add<UILabel>(version, "lbl_version");
 		gold.gameObject.SetActive(true);
@@ -97,7 +97,7 @@ public class HudTests : SceneTest
 		PlayerValues.GoldCurrency += 50;
 		EngineLoop.RunFrames(2);
 		Assert.InRange(int.Parse(goldLabel.text), 1, 49);
-		EngineLoop.RunFrames(10);
+		EngineLoop.RunFrames(60);
 		Assert.Equal("50", goldLabel.text);
 		Assert.Equal("v 0.9.4", version.versionLabel.text);
 	}
@@ -128,6 +128,19 @@ public class HudTests : SceneTest
 		step.FireAction();
 		EngineLoop.RunFrames(20);
 		Assert.Equal(1f, minimap.alpha);
+		Assert.True(player.gameObject.activeSelf && minimap.gameObject.activeSelf);
+
+		NotificationCenter.PostNotification(PauseViewController.NotificationShowPausePanel, step, new Hashtable { { "show", true } });
+		EngineLoop.RunFrames(20);
+		Assert.False(player.gameObject.activeSelf || minimap.gameObject.activeSelf);
+		NotificationCenter.PostNotification(PauseViewController.NotificationShowPausePanel, step, new Hashtable { { "show", false } });
+		EngineLoop.RunFrames(20);
+		Assert.True(player.gameObject.activeSelf && minimap.gameObject.activeSelf);
+
+		NotificationCenter.PostNotification(PauseViewController.NotificationShowPausePanel, step, new Hashtable { { "show", true } });
+		var confirm = Menus.Screen<ConfirmQuitViewController>("ConfirmQuit", "btn_yes", "btn_no");
+		confirm.gameObject.SetActive(true);
+		Menus.Click(confirm, "btn_no", 20);
 		Assert.True(player.gameObject.activeSelf && minimap.gameObject.activeSelf);
 	}
 }
