@@ -333,7 +333,10 @@ public class UpgradesViewController : FENRIREX.ViewController
 	{
 		// A dialog hides the shop and blocks reopening it until the dialog is done.
 		closeButton.SetFocus(false);
-		Hide();
+		if (isShowingUpgrades)
+		{
+			Hide();
+		}
 		dontShowUpgrades = true;
 	}
 

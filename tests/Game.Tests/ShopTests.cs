@@ -67,4 +67,15 @@ public class ShopTests : SceneTest
 		Assert.Equal(40, PlayerValues.GoldCurrency);
 		Assert.False(PlayerValues.IsBonusBought(PlayerValues.BonusType.HP1));
 	}
+
+	[Fact]
+	public void ADialogWhileTheShopIsClosedLeavesTheControlsOff()
+	{
+		UpgradesViewController shop = Shop(UpgradeShopType.Health);
+		EngineLoop.RunFrames(2);
+		GameState.Instance.EnableControls = false;
+		NotificationCenter.PostNotification("NotificationShowDialog", shop);
+		EngineLoop.RunFrames(20);
+		Assert.False(GameState.Instance.EnableControls);
+	}
 }
