@@ -340,12 +340,13 @@ public class ContextSenstiveHelperViewController : ViewController
 	}
 
 	/// <summary>
-	/// Does not copy canBeSecondary or the widget's active state; callers hide or show the slots
-	/// themselves.
+	/// Copies canBeSecondary and the widget's active state too, so the moved hint shows as it did.
 	/// </summary>
 	private void CopyViewToOtherView(HelperView from, HelperView to)
 	{
 		to.playerAction = from.playerAction;
+		to.canBeSecondary = from.canBeSecondary;
+		to.widget.gameObject.SetActive(from.widget.gameObject.activeSelf);
 		to.sprite.spriteName = from.sprite.spriteName;
 		to.buttonLabel.text = from.buttonLabel.text;
 		to.descriptionLabel.text = from.descriptionLabel.text;

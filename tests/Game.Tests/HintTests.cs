@@ -10,6 +10,7 @@ public class HintTests : SceneTest
 	static ContextSenstiveHelperViewController.HelperView View(Component hud, string name)
 	{
 		UIWidget widget = Menus.Add<UIWidget>(hud, name);
+		widget.gameObject.SetActive(false);
 		return new ContextSenstiveHelperViewController.HelperView
 		{
 			widget = widget,
@@ -66,6 +67,24 @@ public class HintTests : SceneTest
 		player.Damage(5, 0, Scene.Swordsman(Vector3.back));
 		AssertShows(hints.primaryObject, "gamepad_Action1", "gui_hint_simple_attack");
 		AssertShows(hints.secondaryObject, "gamepad_Action3", "gui_hint_interact");
+	}
+
+	[Fact]
+	public void TheInteractHintMakesWayForTheAttackHintAndComesBack()
+	{
+		PlayerValues.ActiveControllerType = ControllerType.Gamepad;
+		Player player = Build();
+		Scene.Chest("Chest_1", Vector3.forward).SendMessage("OnTriggerEnter", player.collider);
+		player.Damage(5, 0, null);
+		AssertShows(hints.secondaryObject, "gamepad_Action4", "gui_hint_interact");
+
+		EngineLoop.RunFrames(300); // the attack hint goes 4 s after the last hit
+		AssertShows(hints.primaryObject, "gamepad_Action4", "gui_hint_interact");
+		Assert.False(hints.secondaryObject.widget.gameObject.activeSelf);
+
+		player.Damage(5, 0, null);
+		AssertShows(hints.primaryObject, "gamepad_Action1", "gui_hint_simple_attack");
+		AssertShows(hints.secondaryObject, "gamepad_Action4", "gui_hint_interact");
 	}
 
 	[Fact]
