@@ -92,8 +92,11 @@ public class GameOverViewController : ViewController
 					subTitle = gameOverText.ToUpper();
 				}
 
-				// This still runs when subTitle is empty, which leaves the label blank.
-				youDiedLabel.text = subTitle;
+				// An empty subTitle keeps the label's text, such as one set through SetGameOverText.
+				if (!string.IsNullOrEmpty(subTitle))
+				{
+					youDiedLabel.text = subTitle;
+				}
 			}
 
 			AudioController.StopMusic(0.2f);
@@ -266,13 +269,13 @@ public class GameOverViewController : ViewController
 
 		if (fadeIn)
 		{
-			StartCoroutine(PressContinueScaleRunner());
+			StartCoroutine("PressContinueScaleRunner");
 
 			gameOverPanel.alpha = 1.0f;
 		}
 		else
 		{
-			StopCoroutine(PressContinueScaleRunner());
+			StopCoroutine("PressContinueScaleRunner");
 
 			gameOverPanel.alpha = 0.0f;
 		}

@@ -48,4 +48,15 @@ public class GameOverTests : MissionTest
 		Assert.Equal(Farm, Application.loadedLevelName);
 		Assert.False(fence.activeSelf);
 	}
+
+	[Fact]
+	public void TextSetBeforeTheEndStaysWhenTheEndBringsNone()
+	{
+		Scene.Camera();
+		GameOverViewController screen = GameOver();
+		EngineLoop.RunFrames(1);
+		NotificationCenter.PostNotification(GameOverViewController.NotificationSetGameOverText, null, new Hashtable { { "gameOverText", "Too late" } });
+		NotificationCenter.PostNotification(GameOverViewController.NotificationShowGameOverPanel, null, new Hashtable { { "show", true }, { "gameEndType", "PlayerKilled" }, { "waitTime", 4f } });
+		Assert.Equal("TOO LATE", Menus.Find<UILabel>(screen, "lbl_you_died").text);
+	}
 }
