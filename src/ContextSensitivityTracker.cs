@@ -178,9 +178,11 @@ public class ContextSensitivityTracker : MonoBehaviour {
 			NotificationCenter.PostNotification( "NotificationContextHelperPost", this, notificationData );
 
 			// The special hint is hidden even when the special was never bought; this should have
-			// no visible effect when it was never shown.
-			notificationData[ "playerAction" ] = actionSet.SpecialAttack;
-			NotificationCenter.PostNotification( "NotificationContextHelperPost", this, notificationData );
+			// no visible effect when it was never shown. A close special-only breakable keeps it.
+			if (closeBySpecialDestructables.Count == 0) {
+				notificationData[ "playerAction" ] = actionSet.SpecialAttack;
+				NotificationCenter.PostNotification( "NotificationContextHelperPost", this, notificationData );
+			}
 
 			isHitShowing = false;
 
@@ -317,7 +319,8 @@ public class ContextSensitivityTracker : MonoBehaviour {
 			}
 			else {//normal as well, but remove it from the special list if we have it there
 				// An object moved to the normal list leaves the special list, so one name is never
-				// in both; no check runs for that removal.
+				// in both; the check below also sees that removal.
+				previousSpecialDestructableCount = closeBySpecialDestructables.Count;
 				closeBySpecialDestructables.Remove (destName);
 
 				//the notification might be sent twice (for example drag drop destructables m8), so only add if it doesn't exist

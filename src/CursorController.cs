@@ -90,6 +90,7 @@ public class CursorController : MonoBehaviour
 		NotificationCenter.RemoveObserver (this, "NotificationOnMouseHit", OnMouseHit);
 		NotificationCenter.RemoveObserver (this, "NotificationShowDialog", OnShowDialog);
 		NotificationCenter.RemoveObserver (this, "NotificationDialogDone", OnHideDialog);
+		NotificationCenter.RemoveObserver (this, "NotificationKeyBindingsChanged", OnKeyBindingsChanged);
 	}
 
 	private void OnForceHold (bool newVal)

@@ -79,7 +79,7 @@ public class SpinnerViewController : ViewController
 	
 	private void ShowLoadingSpinner(Notification notification = null) 
 	{
-		StopCoroutine(HideLoadingSpinnerRunner());
+		StopCoroutine("HideLoadingSpinnerRunner");
 		
 		this.loadingLabel.gameObject.SetActive(true);
 		 
@@ -89,7 +89,7 @@ public class SpinnerViewController : ViewController
 	private void HideLoadingSpinner(Notification notification = null) 
 	{
 		
-		StartCoroutine(HideLoadingSpinnerRunner());
+		StartCoroutine("HideLoadingSpinnerRunner");
 	}
 
 	private IEnumerator HideLoadingSpinnerRunner() 

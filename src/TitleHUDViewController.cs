@@ -219,7 +219,7 @@ public class TitleHUDViewController : FENRIREX.ViewController
 			Widget.alpha = alphaCurve.Evaluate(Time.unscaledTime - startTime);
 			yield return null;
 		}
-		Widget.alpha = alphaCurve.Evaluate(endTime);
+		Widget.alpha = alphaCurve.Evaluate(endTime - startTime);
 	}
 	
 	/// <summary>

@@ -89,6 +89,7 @@ namespace FENRIREX
 
 		private ViewController parentViewController;
 		private DirectionalElement.Direction? previousDirection;
+		private Coroutine scaleRoutine;
 		/// <summary>
 		/// Shared by all elements so a held direction that already moved focus does not move it
 		/// again from the newly focused element; cleared only on a frame with no direction.
@@ -339,9 +340,8 @@ namespace FENRIREX
 					{
 						// Stops any running scale so up and down animations do not fight over
 						// localScale.
-						StopCoroutine("ScaleSelectionDown");
-						StopCoroutine("ScaleSelectionUp");
-						StartCoroutine(ScaleSelectionUp(button, loseFocusAfter));
+						if (scaleRoutine != null) StopCoroutine(scaleRoutine);
+						scaleRoutine = StartCoroutine(ScaleSelectionUp(button, loseFocusAfter));
 					}
 					break;
 				}
@@ -369,7 +369,7 @@ namespace FENRIREX
 			// run coroutines.
 			if (interactionType == InteractionType.Directional && gameObject.activeInHierarchy)
 			{
-				StartCoroutine(CheckDirectionalInputRoutine());
+				StartCoroutine("CheckDirectionalInputRoutine");
 			}
 		}
 
@@ -384,9 +384,8 @@ namespace FENRIREX
 
 					if (button.gameObject.activeSelf && button.isEnabled && scaleWhenFocused)
 					{
-						StopCoroutine("ScaleSelectionDown");
-						StopCoroutine("ScaleSelectionUp");
-						if (gameObject.activeInHierarchy) StartCoroutine(ScaleSelectionDown(button));
+						if (scaleRoutine != null) StopCoroutine(scaleRoutine);
+						if (gameObject.activeInHierarchy) scaleRoutine = StartCoroutine(ScaleSelectionDown(button));
 					}
 					break;
 				}
@@ -411,7 +410,7 @@ namespace FENRIREX
 
 			if (interactionType == InteractionType.Directional)
 			{
-				StopCoroutine(CheckDirectionalInputRoutine());
+				StopCoroutine("CheckDirectionalInputRoutine");
 			}
 		}
 
@@ -431,7 +430,7 @@ namespace FENRIREX
 			while (currentTime <= scaleTime)
 			{
 				float dt = Time.unscaledDeltaTime;
-				element.transform.localScale = Vector3.Lerp(startScale, endScale, dt);
+				element.transform.localScale = Vector3.Lerp(startScale, endScale, currentTime / scaleTime);
 				currentTime += dt;
 				yield return null;
 			}
@@ -455,7 +454,7 @@ namespace FENRIREX
 			while (currentTime <= scaleTime)
 			{
 				float dt = Time.unscaledDeltaTime;
-				element.transform.localScale = Vector3.Lerp(startScale, endScale, dt);
+				element.transform.localScale = Vector3.Lerp(startScale, endScale, currentTime / scaleTime);
 				currentTime += dt;
 				yield return null;
 			}
