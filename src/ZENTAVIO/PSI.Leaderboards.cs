@@ -157,7 +157,6 @@ namespace ZENTAVIO
 
             Leaderboard.Entry entry = leaderboard.entries.Find(x => x.playerIdentifier == playerIdentifier);
 
-            // Updating an existing score does not re-sort the list or refresh globalRank.
             if (entry != null)
             {
                 entry.score = score;
@@ -167,13 +166,15 @@ namespace ZENTAVIO
                 entry = new Leaderboard.Entry(leaderboardIdentifier, playerIdentifier, score, -1);
 
                 leaderboard.entries.Add(entry);
-                // Sorted ascending by score, so lower scores rank first; globalRank is the 0-based
-                // position after this sort.
-                leaderboard.entries.Sort((entry1, entry2) => { return entry1.score.CompareTo(entry2.score); });
+            }
 
-                // Only the new entry's rank is set; ranks of entries shifted by the sort are left
-                // as before.
-                entry.globalRank = leaderboard.entries.IndexOf(entry);
+            // Sorted ascending by score, so lower scores rank first; globalRank is the 0-based
+            // position after this sort, refreshed for every entry.
+            leaderboard.entries.Sort((entry1, entry2) => { return entry1.score.CompareTo(entry2.score); });
+
+            for (int i = 0; i < leaderboard.entries.Count; ++i)
+            {
+                leaderboard.entries[i].globalRank = i;
             }
         }
 

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Steamworks;
 using UnityEngine;
 using Xunit;
@@ -74,5 +76,22 @@ public class AchievementTests : GameTest
 
 		Assert.False(found);
 		Assert.Equal(LeaderboardScoreResult.LeaderboardNotFound, result);
+	}
+
+	[Fact]
+	public void LocalLeaderboardOrderAndRanksFollowEveryScore()
+	{
+		PSI.Instance.CreateService<DefaultPlatformService, CotDGameData>();
+		BaseLeaderboardsProvider boards = PSI.Instance.Leaderboards;
+		boards.SubmitScore(1, "board", 20);
+		boards.SubmitScore(2, "board", 10);
+		boards.SubmitScore(3, "board", 30);
+		boards.SubmitScore(2, "board", 40);
+
+		List<Leaderboard.Entry> top = null;
+		boards.TryGetScores(1, "board", LeaderboardFilterType.Global, (board, filter, answer, scores) => top = scores);
+
+		Assert.Equal(new ulong[] { 1, 3, 2 }, top.Select(entry => entry.playerIdentifier));
+		Assert.Equal(new[] { 0, 1, 2 }, top.Select(entry => entry.globalRank));
 	}
 }
