@@ -73,8 +73,23 @@ public class SteamLeaderboardsProvider : BaseLeaderboardsProvider
 					break;
 				}
 
+				// Until FindOrCreateLeaderboard answers, the request waits in the downloaders list;
+				// OnLeaderboardFindResult starts it.
+				if (leaderboard.Leaderboard.m_SteamLeaderboard == 0)
+				{
+					return;
+				}
+
                 SteamAPICall_t APICall = SteamUserStats.DownloadLeaderboardEntries(leaderboard.Leaderboard, dataRequest, startingIndex, endingIndex);
                 LeaderboardScoresDownloaded.Set(APICall);
+            }
+
+            /// <summary>
+            /// Starts a request that waited for the leaderboard handle.
+            /// </summary>
+            public void DownloadLeaderboardEntries()
+            {
+                DownloadLeaderboardEntries(OnLeaderboardsDownloaded, lastDownloadRequestType);
             }
 
             private void OnLeaderboardScoresDownloaded(LeaderboardScoresDownloaded_t pCallback, bool bIOFailure)
@@ -135,8 +150,9 @@ public class SteamLeaderboardsProvider : BaseLeaderboardsProvider
                 // A found board with a zero handle leaves queued scores waiting.
                 if (Leaderboard.m_SteamLeaderboard != 0)
                 {
-                    // The queue is replayed but not emptied.
+                    // The queue is replayed but not emptied; waiting downloads start now.
                     scoreUploadQueue.ForEach(x => UploadScore(x.score, x.uploadMethod));
+                    downloaders.ForEach(x => x.DownloadLeaderboardEntries());
                 }
                 // Fetches the entries around the user so CurrentUserEntry can answer score and
                 // rank.
@@ -367,8 +383,7 @@ public class SteamLeaderboardsProvider : BaseLeaderboardsProvider
 
     bool TryGetScores(string leaderboardIdentifier, ELeaderboardDataRequest requestType, BaseLeaderboardsProvider.ScoresResult onDownloadDelegate)
     {
-		// Creating the board starts the find request; the download below is made before the handle
-		// exists.
+		// Creating the board starts the find request; the download below waits for its handle.
 		if(!leaderboards.ContainsKey(leaderboardIdentifier))
         {
 			SteamLeaderboard newLeaderboard = new SteamLeaderboard(leaderboardIdentifier, ELeaderboardSortMethod.k_ELeaderboardSortMethodDescending, ELeaderboardDisplayType.k_ELeaderboardDisplayTypeNumeric);

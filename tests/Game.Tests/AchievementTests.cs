@@ -66,6 +66,28 @@ public class AchievementTests : GameTest
 		Assert.True(SteamUserStats.GetAchievement(AchievementsController.achievementGetSword, out sword) && sword);
 	}
 
+	static void StartSteam()
+	{
+		new GameObject("SteamWorks").AddComponent<SteamManager>();
+		PSI.Instance.CreateService<SteamPlatformService, CotDGameData>();
+	}
+
+	[Fact]
+	public void WithSteamALoadTakesTheHigherServerScore()
+	{
+		StartSteam();
+		ulong player = PSI.Instance.PlayerProfile.GetPlayerIdentifier(0);
+		PSI.Instance.Leaderboards.SubmitScore(player, "steam_board", 500);
+		EngineLoop.RunFrames(3);
+		PSI.Instance.Leaderboards.SubmitScore(player, "steam_board", 300);
+
+		EngineLoop.Reset();
+		StartSteam();
+		EngineLoop.RunFrames(3);
+
+		Assert.Equal(500, PSI.Instance.Leaderboards.Leaderboards[0].entries[0].score);
+	}
+
 	[Fact]
 	public void LeaderboardsAnswerThatAnUndefinedBoardIsNotFound()
 	{
