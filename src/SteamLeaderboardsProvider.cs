@@ -94,6 +94,17 @@ public class SteamLeaderboardsProvider : BaseLeaderboardsProvider
 
             private void OnLeaderboardScoresDownloaded(LeaderboardScoresDownloaded_t pCallback, bool bIOFailure)
             {
+                // A failed download keeps the cached entries and reports the failure.
+                if (bIOFailure)
+                {
+                    if (this.OnLeaderboardsDownloaded != null)
+                    {
+                        this.OnLeaderboardsDownloaded(leaderboard.LeaderboardIdentifier, GetPSIFilterType(lastDownloadRequestType), LeaderboardScoreResult.RequestFailed, new List<Leaderboard.Entry>());
+                    }
+                    leaderboard.downloaders.Remove(this);
+                    return;
+                }
+
                 // Each finished download replaces the cached entries, so the latest reply wins
                 // whichever request it came from.
                 leaderboard.LeaderboardEntries.Clear();
@@ -239,8 +250,8 @@ public class SteamLeaderboardsProvider : BaseLeaderboardsProvider
 		ZENTAVIO.Leaderboard.Entry localEntry = leaderboard.entries.Find(x => x.playerIdentifier == localPlayerIdentifier);
 		
         // Higher score wins: a server-only entry is copied locally, a local-only or higher local
-        // score is uploaded, and equal scores change nothing.
-        if(serverEntry == null && localEntry == null) 
+        // score is uploaded, and equal scores or a failed download change nothing.
+        if(result != LeaderboardScoreResult.Success || (serverEntry == null && localEntry == null)) 
         {
 		    return;
 		}

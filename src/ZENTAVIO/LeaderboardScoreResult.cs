@@ -8,6 +8,7 @@ namespace ZENTAVIO
 		Success,
 		LeaderboardNotFound,
 		UnsupportedFilterType,
-		PlayerNotFound
+		PlayerNotFound,
+		RequestFailed
 	}
 }

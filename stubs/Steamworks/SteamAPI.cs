@@ -62,6 +62,11 @@ namespace Steamworks
 		{
 			pending.Add(new KeyValuePair<ulong, object>(0, result));
 		}
+
+		/// <summary>
+		/// Set by a test: while true, call results arrive empty with the I/O failure flag, as when Steam has lost its servers.
+		/// </summary>
+		public static bool serversUnreachable;
 	}
 
 	public sealed class CallResult<T> : SteamAPI.IListener where T : struct
@@ -111,7 +116,8 @@ namespace Steamworks
 				Cancel();
 				if (func != null)
 				{
-					func((T)result, false);
+					bool failed = SteamAPI.serversUnreachable;
+					func(failed ? default(T) : (T)result, failed);
 				}
 			}
 		}

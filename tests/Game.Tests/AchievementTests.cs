@@ -89,6 +89,26 @@ public class AchievementTests : GameTest
 	}
 
 	[Fact]
+	public void WithSteamAFailedDownloadKeepsTheScoreAndSaysItFailed()
+	{
+		StartSteam();
+		ulong player = PSI.Instance.PlayerProfile.GetPlayerIdentifier(0);
+		PSI.Instance.Leaderboards.SubmitScore(player, "steam_board_io", 500);
+		EngineLoop.RunFrames(3);
+
+		LeaderboardScoreResult result = LeaderboardScoreResult.Success;
+		SteamAPI.serversUnreachable = true;
+		PSI.Instance.Leaderboards.TryGetScores(player, "steam_board_io", LeaderboardFilterType.Global, (board, filter, answer, scores) => result = answer);
+		EngineLoop.RunFrames(1);
+		SteamAPI.serversUnreachable = false;
+
+		int score = 0;
+		PSI.Instance.Leaderboards.TryGetUserScore(player, "steam_board_io", (board, filter, answer, best) => score = best);
+		Assert.Equal(LeaderboardScoreResult.RequestFailed, result);
+		Assert.Equal(500, score);
+	}
+
+	[Fact]
 	public void LeaderboardsAnswerThatAnUndefinedBoardIsNotFound()
 	{
 		PSI.Instance.CreateService<DefaultPlatformService, CotDGameData>();
