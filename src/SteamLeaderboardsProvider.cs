@@ -231,9 +231,9 @@ public class SteamLeaderboardsProvider : BaseLeaderboardsProvider
 
         foreach(Leaderboard leaderboard in Leaderboards)
         {
-            // Pulls each board's global entries so OnMergeScore can reconcile them with local
-            // scores.
-            TryGetScores(PSI.Instance.PlayerProfile.GetPlayerIdentifier(0), leaderboard.leaderboardIdentifier, LeaderboardFilterType.Global, OnMergeScore);
+            // Pulls each board's entries around the user so OnMergeScore can reconcile the user's
+            // server entry with the local score.
+            TryGetScores(PSI.Instance.PlayerProfile.GetPlayerIdentifier(0), leaderboard.leaderboardIdentifier, LeaderboardFilterType.GlobalAroundUser, OnMergeScore);
         }
 		
         return isLoaded;
@@ -244,8 +244,7 @@ public class SteamLeaderboardsProvider : BaseLeaderboardsProvider
 		Leaderboard leaderboard = Leaderboards.Find(x => x.leaderboardIdentifier == leaderboardIdentifier);
 		ulong localPlayerIdentifier = PSI.Instance.PlayerProfile.GetPlayerIdentifier(0);
 		
-		// Global results hold only the top ranks, so a player outside them looks absent from the
-		// server and their local score is submitted again.
+		// Results around the user hold the user's server entry whatever its rank.
 		ZENTAVIO.Leaderboard.Entry serverEntry = scores.Find(x => x.playerIdentifier == localPlayerIdentifier);
 		ZENTAVIO.Leaderboard.Entry localEntry = leaderboard.entries.Find(x => x.playerIdentifier == localPlayerIdentifier);
 		
