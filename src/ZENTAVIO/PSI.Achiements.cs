@@ -13,6 +13,7 @@ namespace ZENTAVIO
         private Dictionary<ulong, AchievementHandlerDelegate> handlerDelegates = new Dictionary<ulong, AchievementHandlerDelegate>();
         private List<Achievement> achievementsList = new List<Achievement>();
         private Dictionary<ulong, List<string>> completedAchievements = new Dictionary<ulong, List<string>>();
+        private Dictionary<string, float> playerProgress = new Dictionary<string, float>();
 
         public static AchievementHandlerDelegate SharedDelegate = null;
 
@@ -182,11 +183,14 @@ namespace ZENTAVIO
 
                 float newProgress = achievement.CalculateProgress(playerIdentifier);
 
-                // Progress is kept once per achievement, not per player, so with several tracked
-                // players each player's value overwrites the last and change events can fire every
-                // frame.
-                if (Mathf.Abs(newProgress - achievement.Progress) > float.Epsilon)
+                // Progress is compared per player, so several tracked players do not overwrite one
+                // another; the achievement keeps the last changed value.
+                string progressKey = playerIdentifier + "/" + achievement.identifier;
+                float oldProgress;
+                playerProgress.TryGetValue(progressKey, out oldProgress);
+                if (Mathf.Abs(newProgress - oldProgress) > float.Epsilon)
                 {
+                    playerProgress[progressKey] = newProgress;
                     achievement.Progress = newProgress;
                     UpdateAchievementProgress(playerIdentifier, achievement.identifier, newProgress);
 
@@ -237,8 +241,12 @@ namespace ZENTAVIO
 
                 float newProgress = achievement.CalculateProgress(playerIdentifier);
 
-                if (Mathf.Abs(newProgress - achievement.Progress) > float.Epsilon)
+                string progressKey = playerIdentifier + "/" + achievement.identifier;
+                float oldProgress;
+                playerProgress.TryGetValue(progressKey, out oldProgress);
+                if (Mathf.Abs(newProgress - oldProgress) > float.Epsilon)
                 {
+                    playerProgress[progressKey] = newProgress;
                     achievement.Progress = newProgress;
                     UpdateAchievementProgress(playerIdentifier, achievement.identifier, newProgress);
 

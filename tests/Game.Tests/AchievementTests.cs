@@ -50,6 +50,29 @@ public class AchievementTests : GameTest
 		Assert.True(Unlocked(AchievementsController.achievementLootChestsAll));
 	}
 
+	class ProgressCounter : AchievementHandlerDelegate
+	{
+		public int updates;
+		public void OnAchievementAchieved(ulong playerId, string achievementId) { }
+		public void OnAchievementProgressUpdated(ulong playerId, string achievementId, float progress) { updates++; }
+	}
+
+	[Fact]
+	public void WithTwoPlayersProgressIsReportedOnlyWhenItChanges()
+	{
+		PSI.Instance.CreateService<DefaultPlatformService, CotDGameData>();
+		var counter = new ProgressCounter();
+		PSI.Instance.Achievements.SetHandlerDelegate(PSI.Instance.PlayerProfile.GetPlayerIdentifier(0), counter);
+		AchievementsController.AddNumberOfBarrelsDestroyed(10, 0);
+		AchievementsController.AddNumberOfBarrelsDestroyed(20, 1);
+		EngineLoop.RunFrames(1);
+		counter.updates = 0;
+
+		EngineLoop.RunFrames(5);
+
+		Assert.Equal(0, counter.updates);
+	}
+
 	[Fact]
 	public void WithSteamTheStatsAndAwardsReachSteam()
 	{
