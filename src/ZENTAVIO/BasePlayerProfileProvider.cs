@@ -65,6 +65,8 @@ namespace ZENTAVIO
 				return false;
 
 			var data = provider.GetData();
+			if( data == null )
+				return false;
 
 			#region Player Name
 

@@ -77,6 +77,8 @@ namespace ZENTAVIO
 				return false;
 
 			var data = provider.GetData();
+			if( data == null )
+				return false;
 
 			// collect the ones that have been tracked
 			var formattedStats = new List< UserStat >();

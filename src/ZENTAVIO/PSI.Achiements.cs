@@ -105,6 +105,12 @@ namespace ZENTAVIO
             }
 
             PlatformServiceData data = psiDataProvider.GetData(false);
+
+            if (data == null)
+            {
+                return false;
+            }
+
             List<PlatformServiceData.CompletedAchievement> completedAchievementsList = new List<PlatformServiceData.CompletedAchievement>();
 
             foreach (KeyValuePair<ulong, List<string>> pair in completedAchievements)

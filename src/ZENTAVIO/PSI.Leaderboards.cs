@@ -90,6 +90,12 @@ namespace ZENTAVIO
             }
 
             PlatformServiceData data = psiDataProvider.GetData(false);
+
+            if (data == null)
+            {
+                return false;
+            }
+
             List<PlatformServiceData.LeaderboardEntry> leaderboardEntries = new List<PlatformServiceData.LeaderboardEntry>();
             foreach (Leaderboard leaderboard in leaderboards)
             {
