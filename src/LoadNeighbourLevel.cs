@@ -80,8 +80,8 @@ public class LoadNeighbourLevel : MonoBehaviour
         
         // Detached from its parent and kept across the load so the coroutine survives the scene
         // change.
-        GameObject.DontDestroyOnLoad(gameObject);
         transform.parent = null;
+        GameObject.DontDestroyOnLoad(gameObject);
 
         this.gameStates.EnableControls = false;
 

@@ -22,7 +22,7 @@ public class LevelTests : SceneTest
 	{
 		Scene.Camera();
 		player = Scene.Player(Vector3.zero);
-		exit = Scene.Make("ToHarbour", new Vector3(0, 0, 10));
+		exit = Scene.Make("ToHarbour", new Vector3(0, 0, 10), new GameObject("Exits").transform);
 		exit.AddComponent<BoxCollider>();
 		var load = exit.AddComponent<LoadNeighbourLevel>();
 		load.loadSceneName = Harbour;
