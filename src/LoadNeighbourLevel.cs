@@ -84,6 +84,8 @@ public class LoadNeighbourLevel : MonoBehaviour
         GameObject.DontDestroyOnLoad(gameObject);
 
         this.gameStates.EnableControls = false;
+        // No more trigger events while this load runs, so entering again starts no second load.
+        base.collider.enabled = false;
 
         base.StartCoroutine(LoadScene());
     }
