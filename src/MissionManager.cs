@@ -56,9 +56,10 @@ public class MissionManager : MonoBehaviour
 
     void Awake()
     {
-        // The first instance survives scene loads and builds the mission table; later copies, such
-        // as one in a reloaded scene, destroy themselves.
-        if (instance == null)
+        // The first instance survives scene loads and builds the mission table, also when a lookup
+        // of Instance already stored it; later copies, such as one in a reloaded scene, destroy
+        // themselves.
+        if (instance == null || instance == this)
         {
             DontDestroyOnLoad(gameObject);
             BuildMissionDictionary();

@@ -48,7 +48,7 @@ public abstract class MissionTest : SceneTest
 	/// The Mission1 prefab, an inactive asset: wait for the Gate trigger, wait 1 s, show the Fence,
 	/// controls on, save point Save1, show the Bridge.
 	/// </summary>
-	static void RegisterMission()
+	protected static void RegisterMission()
 	{
 		var assets = new GameObject("Assets");
 		assets.SetActive(false);
@@ -271,6 +271,29 @@ public class MissionTests : MissionTest
 			step.FireAction();
 			Assert.Same(target ?? rig.transform, camera.parent);
 		}
+	}
+
+	/// <summary>A scene script that asks for the mission manager in its Awake.</summary>
+	class MissionReader : MonoBehaviour
+	{
+		void Awake()
+		{
+			Assert.NotNull(MissionManager.Instance);
+		}
+	}
+
+	[Fact]
+	public void AManagerFoundBeforeItsAwakeStaysAndStartsItsMission()
+	{
+		RegisterMission();
+		GameObject go = Scene.Make("MissionManager", Vector3.zero);
+		go.AddComponent<MissionReader>();
+		go.AddComponent<MissionManager>().LoadMissions.Add("Mission1");
+		go.SetActive(true);
+		EngineLoop.RunFrames(1);
+
+		MissionManager.Instance.StartMission("Mission1");
+		Assert.True(MissionManager.Instance.IsCurrentMissionInProgress);
 	}
 
 	[Fact]
