@@ -380,23 +380,24 @@ public class MissionObjectivesController : Singleton<MissionObjectivesController
                 objs.Add(objective.ObjectiveKey, objective.Completed);
 
                 // Checked in the same order ToJSON writes them; Vector3 is detected by X alone, so
-                // Y and Z must also be present.
+                // Y and Z must also be present. Progress is kept per objective name, which two
+                // missions may share, so it is set rather than added.
                 if (objective.StringTarget != null)
                 {
-                    objectivesProgress.Add(objective.ObjectiveKey, objective.StringTarget);
+                    objectivesProgress[objective.ObjectiveKey] = objective.StringTarget;
                 }
                 else if (objective.IntTarget != null)
                 {
-                    objectivesProgress.Add(objective.ObjectiveKey, objective.IntTarget.Value);
+                    objectivesProgress[objective.ObjectiveKey] = objective.IntTarget.Value;
                 }
                 else if (objective.FloatTarget != null)
                 {
-                    objectivesProgress.Add(objective.ObjectiveKey, objective.FloatTarget.Value);
+                    objectivesProgress[objective.ObjectiveKey] = objective.FloatTarget.Value;
                 }
                 else if (objective.FloatXTarget != null)
                 {
                     Vector3 vec = new Vector3(objective.FloatXTarget.Value, objective.FloatYTarget.Value, objective.FloatZTarget.Value);
-                    objectivesProgress.Add(objective.ObjectiveKey, vec);
+                    objectivesProgress[objective.ObjectiveKey] = vec;
                 }
             }
             missions.Add(item.MissionKey, objs);

@@ -177,6 +177,20 @@ public class MissionTests : MissionTest
 	}
 
 	[Fact]
+	public void ObjectivesOfTwoMissionsSharingATargetSurviveSaveAndLoad()
+	{
+		MissionObjectivesController.RegisterObjective("Mission1", "Sheep", 3);
+		MissionObjectivesController.RegisterObjective("Mission2", "Sheep", 3);
+		MissionObjectivesController.RegisterCompletedObjective("Mission2", "Sheep", false);
+
+		MissionObjectivesController.FromJSON(MissionObjectivesController.ToJSON());
+
+		Assert.True(MissionObjectivesController.GetMissionObjectives("Mission2").Single().Value);
+		Assert.False(MissionObjectivesController.GetMissionObjectives("Mission1").Single().Value);
+		Assert.Equal(3, MissionObjectivesController.GetObjectiveTarget("Sheep"));
+	}
+
+	[Fact]
 	public void CutsceneStepGoesOnAtTheEndOrAtASkip()
 	{
 		var processor = new GameObject("Cutscene").AddComponent<CutsceneProcessor>();
