@@ -309,7 +309,8 @@ public class MissionObjectivesController : Singleton<MissionObjectivesController
                 objData.ObjectiveKey = objective.Key;
                 objData.Completed = objective.Value;
 
-                if (objectivesProgress.ContainsKey(objData.ObjectiveKey))
+                // A target updated to null is saved as no target.
+                if (objectivesProgress[objData.ObjectiveKey] != null)
                 {
                     // GetType needs an exact match; a double or long target is not saved, only
                     // warned about.
