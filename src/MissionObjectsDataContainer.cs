@@ -155,10 +155,10 @@ public class MissionObjectsDataContainer : Singleton<MissionObjectsDataContainer
 					SOMissionObjectsData.MapObject m = data.FindMapObject(itemName);
 					if (m != null)
 					{
-						// A name that is found and not marked for removal gets another entry
-						// added, so the list can hold duplicates.
+						// A name that is found and not marked for removal has its entry replaced,
+						// so the list holds no duplicates.
 						MissionTarget target = new MissionTarget(m, targetdata.imageName);
-						missionTargets.Add(target);
+						missionTargets[missionTargets.IndexOf(found)] = target;
 					}
 				}
 			}

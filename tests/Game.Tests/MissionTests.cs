@@ -311,6 +311,22 @@ public class MissionTests : MissionTest
 	}
 
 	[Fact]
+	public void ATargetSetTwiceHasOneMarkerThatItsCompletionRemoves()
+	{
+		var container = Singleton<MissionObjectsDataContainer>.Instance;
+		EngineLoop.RunFrames(1);
+		var step = new GameObject("Target").AddComponent<CDSetMissionTarget>();
+		step.targets.Add(new CDSetMissionTarget.SetTargetData { targetName = "Gate" });
+
+		step.FireAction();
+		step.FireAction();
+		Assert.Single(container.missionTargets);
+		new GameObject("Gate").AddComponent<MissionObjectDataSaver>().CompleteObjective();
+
+		Assert.False(container.IsTargetAvailable("Gate"));
+	}
+
+	[Fact]
 	public void DataSaverRemoveDeletesTheSavedEntry()
 	{
 		var saver = new GameObject("Well").AddComponent<MissionObjectDataSaver>();
