@@ -229,6 +229,12 @@ public class MissionObjectsDataContainer : Singleton<MissionObjectsDataContainer
 
         // Find the object inside the mission objects
         MissionObjectDataSaver[] objs = FindObjectsOfType<MissionObjectDataSaver>();
+        // An object with exactly the target's name wins over one whose name only begins with it.
+        MissionObjectDataSaver exact = Array.Find(objs, o => o.name == target.objectName);
+        if (exact != null)
+        {
+            return exact;
+        }
         for (int i = 0; i < objs.Length; i++)
         {
             // If we have a match: return it
