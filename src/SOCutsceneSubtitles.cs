@@ -58,7 +58,7 @@ public class SOCutsceneSubtitles : ScriptableObject
                     switch(l)
                     {
                         // The case labels must match the names of the active language settings
-                        // exactly; any name not listed, Italian included, falls back to English.
+                        // exactly; any name not listed falls back to English.
                         case "English":     return english;
                         case "Frisian":     return frisianTranslation;
                         case "Dutch":       return dutchTranslation;
@@ -68,6 +68,7 @@ public class SOCutsceneSubtitles : ScriptableObject
                         case "Spanish":     return spanishTranslation;
                         case "Turkish":     return turkishTranslation;
                         case "Polish":      return polishTranslation;
+                        case "Italian":     return italianTranslation;
                         case "Russian":     return russianTranslation;
                         case "Danish":      return danishTranslation;
                         case "Bulgarian":   return bulgarianTranslation;

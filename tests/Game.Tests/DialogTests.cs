@@ -43,6 +43,17 @@ public class DialogTests : SceneTest
 	}
 
 	[Fact]
+	public void ACutsceneLineInItalianShowsItsItalianTranslation()
+	{
+		GameSettings.Instance.Localization = "English";
+		Assert.True(TSLocalization.Instance.IsLanguagesSet);
+		GameController.Instance.activeLanguageSetting = new LanguageSetting { name = "Italian" };
+		var line = new SOCutsceneSubtitles.Cutscene_Subtitle.SubtitleEntry { english = "Friesland, 1515.", italianTranslation = "Frisia, 1515." };
+
+		Assert.Equal("Frisia, 1515.", line.GetText());
+	}
+
+	[Fact]
 	public void ASubtitleStepShowsItsCutscenesLineInTheLanguage()
 	{
 		GameSettings.Instance.Localization = "Frisian";
