@@ -7,9 +7,8 @@ public class TSStartSpaceBarPress : MonoBehaviour
 
     void Update()
     {
-        // GetKey is true every frame the key is held, so the tree is fired once per frame while
-        // Space is down.
-        if (Input.GetKey(KeyCode.Space))
+        // GetKeyDown is true only in the frame Space goes down, so holding it fires the tree once.
+        if (Input.GetKeyDown(KeyCode.Space))
         {
             startTreeScript.FireAction();
         }

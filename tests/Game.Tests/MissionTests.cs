@@ -221,6 +221,19 @@ public class MissionTests : MissionTest
 	}
 
 	[Fact]
+	public void HoldingSpaceStartsTheTreeOnce()
+	{
+		var start = new GameObject("Start").AddComponent<TSStartSpaceBarPress>();
+		var tree = Step<Mark>(start.transform);
+		start.startTreeScript = tree;
+
+		EngineLoop.SetKey(KeyCode.Space, true);
+		EngineLoop.RunFrames(5);
+
+		Assert.Equal(1, tree.fired);
+	}
+
+	[Fact]
 	public void SlerpStepWaitsUntilTheObjectReachedItsTarget()
 	{
 		MissionObjectsManager.Instance.SetObjectState("_Cart", true);
