@@ -17,6 +17,8 @@ public class LevelLoader : Singleton<LevelLoader> {
 	private bool isLevelLoaded = false;
 	private float timeSinceLoad = 0;
 	private float fullSFXVolume;
+	// Set from the muting at a load until the fade-in has ended.
+	private bool isFadingInSFX = false;
 	
 	
 	//Params
@@ -64,8 +66,11 @@ public class LevelLoader : Singleton<LevelLoader> {
 		// Stops any fade or notification still running from an earlier load.
 		StopAllCoroutines();
 		
-		// Read before muting so the fade ends at the volume that was set.
-		fullSFXVolume = AudioController.GetCategoryVolume("SFX");
+		// Read before muting so the fade ends at the volume that was set. While an earlier fade-in
+		// has not ended, the volume is its muted or partial one, so the full volume stays.
+		if(!isFadingInSFX)
+			fullSFXVolume = AudioController.GetCategoryVolume("SFX");
+		isFadingInSFX = true;
 		//Set SFX-Volume to basically 0, so that no sounds from the old scene will play right at the new scenes beginning
 		AudioController.SetCategoryVolume("SFX", 0.01f);
 		StartCoroutine(FadeInSFX());
@@ -108,6 +113,7 @@ public class LevelLoader : Singleton<LevelLoader> {
 		
 		// The loop stops before lerpVal reaches 1, so the full volume is set exactly here.
 		AudioController.SetCategoryVolume("SFX", fullSFXVolume);
+		isFadingInSFX = false;
 	}
 	
 	

@@ -76,4 +76,18 @@ public class LevelTests : SceneTest
 		Assert.Equal(spawn1.position, player.transform.position);
 		Assert.True(spawn1.rotation == player.transform.rotation);
 	}
+
+	[Fact]
+	public void ALoadDuringTheLastFadeInStillBringsTheSfxBackToFull()
+	{
+		LevelLoader loader = Singleton<LevelLoader>.Instance;
+		GameSettings.Instance.InitSettings();
+		loader.LoadLevelASync(Road);
+		EngineLoop.RunFrames(90);
+		Assert.InRange(AudioController.GetCategoryVolume("SFX"), 0.1f, 0.9f);
+		loader.LoadLevelASync(Harbour);
+		EngineLoop.RunFrames(300);
+
+		Assert.Equal(1f, AudioController.GetCategoryVolume("SFX"));
+	}
 }
