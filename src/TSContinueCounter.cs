@@ -16,6 +16,12 @@ public class TSContinueCounter : TSBaseScript
         // notifications were posted before the observer below existed.
         CheckForCompletedCounters();
         NotificationCenter.AddObserver(this, "ObjectsCounter", Continue);
+        // When those were all of them, no more notifications come, so the chain goes on now.
+        if (finishedCounters.Count >= additionalCounterNames.Count + (string.IsNullOrEmpty(counterName) ? 0 : 1))
+        {
+            NotificationCenter.RemoveObserver(this, "ObjectsCounter", Continue);
+            FireNext();
+        }
     }
 
     void OnDestroy()

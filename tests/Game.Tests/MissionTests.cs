@@ -234,6 +234,21 @@ public class MissionTests : MissionTest
 	}
 
 	[Fact]
+	public void CounterStepGoesOnWhenItsCounterHadAlreadyFinished()
+	{
+		new GameObject("Wolves").AddComponent<KillableMissionObjectsController>().counterName = "Wolves";
+		EngineLoop.RunFrames(1);
+		var step = new GameObject("Counter").AddComponent<TSContinueCounter>();
+		step.counterName = "Wolves";
+		var next = Step<Mark>(step.transform);
+		step.nextScript = next;
+
+		step.FireAction();
+
+		Assert.Equal(1, next.fired);
+	}
+
+	[Fact]
 	public void SlerpStepWaitsUntilTheObjectReachedItsTarget()
 	{
 		MissionObjectsManager.Instance.SetObjectState("_Cart", true);
