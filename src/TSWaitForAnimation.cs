@@ -31,6 +31,8 @@ public class TSWaitForAnimation : TSBaseScript
 		if(playAnimation != animationName)
 			return;
 		
+		// Listens no more, so a later end of the same clip does not continue the chain again.
+		NotificationCenter.RemoveObserver (this, notificationDoneName, null);
 		FireNext();
 	}
 }

@@ -249,6 +249,28 @@ public class MissionTests : MissionTest
 	}
 
 	[Fact]
+	public void AnimationStepGoesOnOnceThoughItsClipPlaysAgain()
+	{
+		GameObject door = Scene.Make("Door", Vector3.zero);
+		door.AddComponent<Animation>();
+		door.AddComponent<TSAnimationComponent>();
+		door.SetActive(true);
+		var step = new GameObject("Wait").AddComponent<TSWaitForAnimation>();
+		step.animationName = "Open";
+		var next = Step<Mark>(step.transform);
+		step.nextScript = next;
+
+		step.FireAction();
+		for (int i = 0; i < 2; i++)
+		{
+			NotificationCenter.PostNotification("PlayAnimation", door.transform, new Hashtable { [0] = "Open" });
+			EngineLoop.RunFrames(2);
+		}
+
+		Assert.Equal(1, next.fired);
+	}
+
+	[Fact]
 	public void SlerpStepWaitsUntilTheObjectReachedItsTarget()
 	{
 		MissionObjectsManager.Instance.SetObjectState("_Cart", true);
