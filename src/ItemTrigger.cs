@@ -126,9 +126,8 @@ public class ItemTrigger : MonoBehaviour {
 				thisObjectData.CompleteObjective();
 			}
 			
-			// Requires a parent transform; a root-level trigger would throw here before
-			// RemoveObject runs.
-			ItemTriggerNotificater itemTriggerNotificater = transform.parent.GetComponent<ItemTriggerNotificater>();
+			// Only a parent can carry the notificater; a trigger at the scene root has none.
+			ItemTriggerNotificater itemTriggerNotificater = transform.parent != null ? transform.parent.GetComponent<ItemTriggerNotificater>() : null;
 			if(itemTriggerNotificater != null)
 			{
 				itemTriggerNotificater.PostItemTriggerNotification();

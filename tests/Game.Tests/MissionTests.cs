@@ -377,6 +377,26 @@ public class MissionTests : MissionTest
 	}
 
 	[Fact]
+	public void AnItemAtTheSceneRootCompletesItsObjectiveOnceAndGoes()
+	{
+		GameObject herbs = Scene.Make("Herbs", Vector3.zero);
+		herbs.AddComponent<BoxCollider>();
+		herbs.AddComponent<MissionObjectDataSaver>();
+		var item = herbs.AddComponent<ItemTrigger>();
+		herbs.SetActive(true);
+		item.enabled = true;
+		List<Hashtable> completed = Record(MissionObjectDataSaver.NotificationObjectiveComplete);
+
+		herbs.SendMessage("OnTriggerEnter", new GameObject("Pier").AddComponent<BoxCollider>());
+		NotificationCenter.PostNotification("NotificationUseInput");
+		EngineLoop.RunFrames(1);
+		NotificationCenter.PostNotification("NotificationUseInput");
+
+		Assert.Equal("Herbs", Assert.Single(completed)["objectName"]);
+		Assert.True(herbs == null);
+	}
+
+	[Fact]
 	public void DataSaverRemoveDeletesTheSavedEntry()
 	{
 		var saver = new GameObject("Well").AddComponent<MissionObjectDataSaver>();
