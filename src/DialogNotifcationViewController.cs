@@ -702,7 +702,8 @@ public class DialogNotifcationViewController : FENRIREX.ViewController
 		}
 		
 		// Reached only when currentEntry or currentConversation is null. If the coroutine is
-		// stopped instead, StopDialogRoutine clears useLookAtPoint.
+		// stopped instead, the next line's routine takes over, or StopDialogRoutine clears
+		// useLookAtPoint.
 		playerCamera.useLookAtPoint = false;
 	}
 
@@ -1050,6 +1051,9 @@ public class DialogNotifcationViewController : FENRIREX.ViewController
 	private IEnumerator RunDialogEntry(CDDialogEntry entry)
 	{
 		currentEntry = entry;
+		// The camera looks between this line's actors, so its routine starts again for each line.
+		StopCoroutine("UpdateCameraForEntry");
+		StartCoroutine("UpdateCameraForEntry");
 		
 		var parameters = new System.Collections.Hashtable();
 		parameters[0] = entry;

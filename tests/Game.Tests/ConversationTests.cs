@@ -120,6 +120,27 @@ public class ConversationTests : SceneTest
 		Assert.True(GameState.Instance.EnableControls);
 	}
 
+	[Fact]
+	public void TheCameraLooksBetweenTheSpeakersOfEachLine()
+	{
+		NPC rintsje = Scene.Npc<NPC>("Rintsje", new Vector3(0, 0, 4), false);
+		NPC farmer = Scene.Npc<NPC>("Farmer", new Vector3(6, 0, 0), false);
+		GameObject zone = Scene.Make("Zone", Vector3.zero);
+		zone.AddComponent<DialogTrigger>().possibleTitles.Add("M1_Farm");
+		zone.SetActive(true);
+		EngineLoop.RunFrames(2);
+		PlayerCamera camera = CharactersController.Instance.playerCamera;
+
+		zone.SendMessage("OnTriggerEnter", player.collider);
+		Use();
+		Assert.InRange(Vector3.Distance((player.transform.position + rintsje.transform.position) / 2, camera.lookAtPoint), 0, 0.01f);
+		Use();
+		Use();
+		EngineLoop.RunFrames(120);
+		Assert.Equal("East, towards the bridge.", Text("lbl_conversation_right"));
+		Assert.InRange(Vector3.Distance((player.transform.position + farmer.transform.position) / 2, camera.lookAtPoint), 0, 0.01f);
+	}
+
 	/// <summary>A villager with its talk zone as a child, owned by it.</summary>
 	static ConversationObject Villager(string name, SOCasualConversations.ConversationGroup group, float z)
 	{
