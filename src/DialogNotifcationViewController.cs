@@ -164,34 +164,6 @@ public class DialogNotifcationViewController : FENRIREX.ViewController
 			return;
 		}
 		
-		if (notification.Sender != null)
-		{
-			if (notification.Sender == CharactersController.Instance.wyerd)
-			{
-				CharactersController.Instance.wyerd.OnDialogStarted();
-			}
-			else
-			{
-				npcDialogStarter = notification.Sender.GetComponentInChildren<NPC>();
-				if (npcDialogStarter == null && notification.Data.ContainsKey("npcName"))
-				{
-					npcDialogStarter = CharactersController.GetNPCByName(notification.Data["npcName"] as string);
-				}
-			}
-		}
-
-		// if no NPC was found yet, use the NPC name from the Notify parms.
-		if (npcDialogStarter == null && notification.Data.ContainsKey("npcName")) 
-		{
-			npcDialogStarter = CharactersController.GetNPCByName(notification.Data["npcName"] as string);
-		}
-
-		// Needs npcDialogStarter resolved first, which the steps above do.
-		participatingNPCs = GetParticipatingNPCs(conversation);
-
-		// OnDialogStarted runs before the in-dialog check, so it also runs for a request that is
-		// then refused.
-		participatingNPCs.ForEach(npc => npc.OnDialogStarted());
 		// Checks to see if this was a forced start of the conversation.
 		bool forced = false;
 		if (notification.Data.ContainsKey("forced"))
@@ -225,7 +197,34 @@ public class DialogNotifcationViewController : FENRIREX.ViewController
 			StartCoroutine(ShowWidget(Widget));
 		}
 
+		if (notification.Sender != null)
+		{
+			if (notification.Sender == CharactersController.Instance.wyerd)
+			{
+				CharactersController.Instance.wyerd.OnDialogStarted();
+			}
+			else
+			{
+				npcDialogStarter = notification.Sender.GetComponentInChildren<NPC>();
+				if (npcDialogStarter == null && notification.Data.ContainsKey("npcName"))
+				{
+					npcDialogStarter = CharactersController.GetNPCByName(notification.Data["npcName"] as string);
+				}
+			}
+		}
 
+		// if no NPC was found yet, use the NPC name from the Notify parms.
+		if (npcDialogStarter == null && notification.Data.ContainsKey("npcName")) 
+		{
+			npcDialogStarter = CharactersController.GetNPCByName(notification.Data["npcName"] as string);
+		}
+
+		// Needs npcDialogStarter resolved first, which the steps above do.
+		participatingNPCs = GetParticipatingNPCs(conversation);
+
+		// Set after the in-dialog check, so a refused request leaves the running dialog's starter
+		// and participants as they are.
+		participatingNPCs.ForEach(npc => npc.OnDialogStarted());
 	}
 	
 	/// <summary>

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using InControl;
 using UnityEngine;
@@ -139,6 +140,24 @@ public class ConversationTests : SceneTest
 		EngineLoop.RunFrames(120);
 		Assert.Equal("East, towards the bridge.", Text("lbl_conversation_right"));
 		Assert.InRange(Vector3.Distance((player.transform.position + farmer.transform.position) / 2, camera.lookAtPoint), 0, 0.01f);
+	}
+
+	[Fact]
+	public void ARequestRefusedDuringADialogLeavesItsNpcOutOfIt()
+	{
+		NPC farmer = Scene.Npc<NPC>("Farmer", new Vector3(6, 0, 0), false);
+		Scene.Npc<NPC>("Rintsje", new Vector3(0, 0, 4), false);
+		GameObject zone = Scene.Make("Zone", Vector3.zero);
+		zone.AddComponent<DialogTrigger>().possibleTitles.Add("M1_Intro");
+		zone.SetActive(true);
+		EngineLoop.RunFrames(2);
+
+		zone.SendMessage("OnTriggerEnter", player.collider);
+		Use();
+		NotificationCenter.PostNotification("NotificationShowDialog", farmer, new Hashtable { [0] = "Casual_Farmer_Weather" });
+		EngineLoop.RunFrames(2);
+
+		Assert.Null(farmer.desiredLookatTarget);
 	}
 
 	/// <summary>A villager with its talk zone as a child, owned by it.</summary>
