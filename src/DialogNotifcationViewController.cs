@@ -296,13 +296,17 @@ public class DialogNotifcationViewController : FENRIREX.ViewController
 	}
 	
 	/// <summary>
-	/// Stops everything at once, without the StopDialogRoutine cleanup, so "NotificationDialogDone"
-	/// is not posted on death.
+	/// Stops everything at once and clears the line, actors and starter, without the rest of the
+	/// StopDialogRoutine cleanup, so "NotificationDialogDone" is not posted on death.
 	/// </summary>
 	private void OnPlayerDeath(Notification notification)
 	{
 		PlayerMotionScript.isInDialog = false;
 		StopAllCoroutines();
+		currentEntry = null;
+		currentLeftActor = null;
+		currentRightActor = null;
+		npcDialogStarter = null;
 		StartCoroutine(HideWidget(Widget));
 	}
 	
