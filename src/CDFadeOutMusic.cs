@@ -9,7 +9,7 @@ public class CDFadeOutMusic : TSBaseScript
 	public override void FireAction()
 	{
 		CDStartMusic.CurrentMusicTrack = string.Empty;
-		AudioController.StopMusic();
+		AudioController.StopMusic(fadeOutTime);
 		FireNext();
 	}
 }
