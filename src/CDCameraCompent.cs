@@ -40,9 +40,9 @@ public class CDCameraCompent : MonoBehaviour
 		string name = notification.Data [0] as string;
 		if(name == null || name != this.name)
 		{
-			// A name that no camera has, including empty, returns the camera to the player; another
-			// camera's name is left to that camera.
-			if(!System.Array.Exists(FindObjectsOfType<CDCameraCompent>(), camera => camera.name == name))
+			// A name that no camera has, including empty, returns the camera to the player once it is
+			// found; another camera's name is left to that camera.
+			if(playerCamera && !System.Array.Exists(FindObjectsOfType<CDCameraCompent>(), camera => camera.name == name))
 			{
 				playerCamera.TransferCameraFromObject();
 			}
