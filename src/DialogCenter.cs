@@ -446,14 +446,14 @@ public class DialogCenter : Singleton<DialogCenter>
                         ActorTarget = actorTarget, ConversantTarget = conversantTarget, CameraLookAtTarget = cameraLookTarget, localizedDialogEntry = localizeDialogEntry});
 				}
 
-				// Only logs the duplicate. The Add below still throws and stops loading the
-				// remaining conversations.
+				// Only logs the duplicate. The later conversation takes the title, and the remaining
+				// conversations still load.
 				if (dialogConversation.ContainsKey(title))
 				{
 					Debug.LogError("Duplicate title for conversation: " + title);
 				}
 
-				dialogConversation.Add(title, new CDConversation{Title = title, ConversationTarget = conversationTarget, DialogEntries = dialogEntries});
+				dialogConversation[title] = new CDConversation{Title = title, ConversationTarget = conversationTarget, DialogEntries = dialogEntries};
 			}
         }
 		catch (Exception ex)
