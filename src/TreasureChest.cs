@@ -173,13 +173,16 @@ public class TreasureChest : MonoBehaviour
         // Saved before anything is shown so a reload treats the chest as looted.
         PlayerValues.StoreLootedChest(UniqueIdentifier);
 
-        coinLoot.SetActive(true);
+        if (coinLoot != null)
+        {
+            coinLoot.SetActive(true);
+        }
         isOpened = true;
         chestAnimator.speed = 1;
         chestAnimator.SetBool("OpenChest", true);
         AudioController.Play("ChestOpen");
 
-        CoinPickup coinPickup = coinLoot.GetComponent<CoinPickup>();
+        CoinPickup coinPickup = (coinLoot != null) ? coinLoot.GetComponent<CoinPickup>() : null;
         if (coinPickup != null)
         {
             GameObject particle = Instantiate(coinPickup.pickupParticle) as GameObject;

@@ -190,6 +190,25 @@ public class CharacterTests : SceneTest
 	}
 
 	[Fact]
+	public void KickedChestWithNoLootStillOpens()
+	{
+		Scene.Camera();
+		Player player = Scene.Player(Vector3.zero);
+		TreasureChest chest = Scene.Chest("Chest_2", new Vector3(0, 0, 1));
+		chest.lootIdentifier = string.Empty;
+		EngineLoop.RunFrames(1);
+		chest.GetComponentInChildren<PlayerUseRadiusInformer>().SendMessage("OnTriggerEnter", player.collider);
+
+		NotificationCenter.PostNotification("NotificationUseInput", player);
+		player.SendMessage("OnKickedChest");
+		EngineLoop.RunFrames(60);
+
+		Assert.True(chest.isOpened);
+		Assert.True(chest.GetComponentInChildren<Animator>().GetBool("OpenChest"));
+		Assert.Equal(0, PlayerValues.GoldCurrency);
+	}
+
+	[Fact]
 	public void BefriendedWyerdFollowsThePlayerAndFightsBesideIt()
 	{
 		Scene.Camera();
