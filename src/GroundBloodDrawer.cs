@@ -85,9 +85,12 @@ public class GroundBloodDrawer : MonoBehaviour {
 
         for (int i = 0; i < 4; i++)
         {
-            // All four corners get the height under the hit point, so the quad is flat. If the ray
-            // missed, hit.point is zero, and a null terrain throws here.
-            tempVertices[i].y = terrain.SampleHeight(hit.point) + terrain.transform.position.y;
+            // All four corners get the terrain height under pos, so the quad is flat. Without a
+            // terrain they keep the height of pos.
+            if (terrain != null)
+            {
+                tempVertices[i].y = terrain.SampleHeight(pos) + terrain.transform.position.y;
+            }
         }
 
         // Lifts the quad along the ground normal; if the ray missed the normal is zero and no lift

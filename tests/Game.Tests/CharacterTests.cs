@@ -325,6 +325,23 @@ public class CharacterTests : SceneTest
 	}
 
 	[Fact]
+	public void EnemyKilledWhereNoTerrainLiesBleedsUnderItself()
+	{
+		Scene.Camera();
+		Player player = Scene.Player(Vector3.up * 2);
+		Swordsman enemy = Scene.Swordsman(new Vector3(0, 2, 1.5f));
+		enemy.health = 5;
+		EngineLoop.RunFrames(2);
+
+		player.SendMessage("OnDoDamage", 1);
+		EngineLoop.RunFrames(1);
+
+		Assert.True(enemy == null);
+		Vector3[] blood = GameObject.Find("GroundBloodDrawer").GetComponent<MeshFilter>().mesh.vertices;
+		Assert.All(blood.Take(4), v => Assert.InRange(Vector3.Distance(v, new Vector3(0, 2, 1.5f)), 0.5f, 2));
+	}
+
+	[Fact]
 	public void QuickBlowKillingFourIsAnAchievementToo()
 	{
 		Scene.Camera();
