@@ -65,6 +65,10 @@ public class Pathfinder
             unvisited.Remove(source);
             foreach (Waypoint neighbour in source.waypoint.neighbours)
             {
+                if (neighbour == null)
+                {
+                    continue;
+                }
                 float distance = (source.distance + (source.waypoint.transform.position - neighbour.transform.position).magnitude);
                 // Neighbours outside the controller's list are skipped.
                 PathNode targetWaypoint = allNodes.Find(x => x.waypoint == neighbour);

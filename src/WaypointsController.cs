@@ -123,9 +123,9 @@ public class WaypointsController : Singleton<WaypointsController>
 
         foreach (var neighbour in origin.neighbours)
         {
-            // Unregistered neighbours block the route, but the origin itself is added even if
-            // unregistered.
-            if (!neighbour.isRegistered)
+            // Missing and unregistered neighbours block the route, but the origin itself is added
+            // even if unregistered.
+            if (neighbour == null || !neighbour.isRegistered)
             {
                 continue;
             }

@@ -122,6 +122,7 @@ public class CharacterTests : SceneTest
 		Waypoint lane = Scene.Waypoint<Waypoint>("Lane", new Vector3(10, 0, 0), home);
 		var smithy = Scene.Waypoint<InterestWaypoint>("Smithy", new Vector3(10, 0, 10), lane);
 		smithy.npcAction = Villager.IdleActivity.Hammering;
+		lane.neighbours.Add(null); // a waypoint deleted from the scene leaves its link empty
 		Villager villager = Scene.Npc<Villager>("Villager", new Vector3(1, 0, 1), false);
 		float nearestToLane = float.MaxValue;
 
