@@ -72,15 +72,11 @@ public class IncrementalGroupSpawner : MonoBehaviour
         float startTime = Time.time;
         float currentTime = startTime;
 		
-        float endTime = Time.time + this.spawnTime;
-        if (!this.spawnAtZeroTime)
-            endTime += intervalPerGroup;
-		
         int groupSpawnCounter = 0;
 
-        // Time is counted from the waits themselves, and the end bound can stop the loop before
-        // the last group spawns.
-        while (currentTime < endTime  &&  groupSpawnCounter < groupSizes.Count)
+        // Time is counted from the waits themselves, and the loop runs until every group has
+        // spawned.
+        while (groupSpawnCounter < groupSizes.Count)
         {
             float timeInterval = startTime + intervalPerGroup * groupSpawnCounter;
             if (!this.spawnAtZeroTime) timeInterval += intervalPerGroup; 
@@ -158,8 +154,8 @@ public class IncrementalGroupSpawner : MonoBehaviour
 	private Vector3 GetRandomPosition()
     {
         Vector3 spawnPos = transform.position;
-        // X and Z are in 0..1, so spawns fall only in one quarter of the circle on the +X/+Z side.
-        Vector3 randomDir = new Vector3(Random.Range(0.0f, 1.0f), 0.0f, Random.Range(0.0f, 1.0f));
+        // X and Z are in -1..1, so spawns fall all around the circle.
+        Vector3 randomDir = new Vector3(Random.Range(-1.0f, 1.0f), 0.0f, Random.Range(-1.0f, 1.0f));
         float randomRadius = Random.Range(0.0f, this.spawnRadius);
         randomDir.Normalize();
         randomDir *= randomRadius;

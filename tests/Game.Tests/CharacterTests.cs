@@ -364,6 +364,26 @@ public class CharacterTests : SceneTest
 	}
 
 	[Fact]
+	public void SpawnerWithNoSpawnTimeSpawnsEveryoneAllAroundIt()
+	{
+		GameObject go = Scene.Make("Spawner", new Vector3(10, 0, 10));
+		var spawner = go.AddComponent<IncrementalGroupSpawner>();
+		spawner.objectToSpawnPrefab = new GameObject("Bandit");
+		spawner.amountToSpawn = 40;
+		spawner.maxGroupSize = 4;
+		go.SetActive(true);
+
+		spawner.StartSpawning();
+		EngineLoop.RunFrames(240);
+
+		Transform[] spawned = go.GetComponentsInChildren<Transform>().Where(t => t.name.StartsWith("Bandit")).ToArray();
+		Assert.Equal(40, spawned.Length);
+		Assert.All(spawned, t => Assert.InRange(Vector3.Distance(t.position, go.transform.position), 0, spawner.spawnRadius));
+		Assert.Contains(spawned, t => t.position.x < 10);
+		Assert.Contains(spawned, t => t.position.z < 10);
+	}
+
+	[Fact]
 	public void BurntEnemyStillTurnsOnThePlayer()
 	{
 		Scene.Camera();
