@@ -663,16 +663,16 @@ public static class PlayerValues
 			AnalyticsWrapper.OnUnlockAttack(attack);
 		}
 
-		// Both selections take the same index, so buying sword special 5 first sets the fist
-		// selection to 5 as well.
+		// Both selections take the same place within their own weapon's list, so buying sword
+		// special 5 first sets both selections to 1.
 		if (SelectedSpecialFistAttack == -1)
 		{
-			SelectedSpecialFistAttack = special;
+			SelectedSpecialFistAttack = special % 4;
 		}
 		
 		if (SelectedSpecialSwordAttack == -1)
 		{
-			SelectedSpecialSwordAttack = special;
+			SelectedSpecialSwordAttack = special % 4;
 		}
 		
 		// Only specials 5 to 7 mark the sword found and equip armor; special 4 indexes the sword

@@ -93,6 +93,27 @@ public class CharacterTests : SceneTest
 	}
 
 	[Fact]
+	public void SwordSpecialBoughtFirstLeavesEachWeaponItsOwnSpecial()
+	{
+		Scene.Camera();
+		Player player = Scene.Player(Vector3.zero);
+		Swordsman enemy = Scene.Swordsman(new Vector3(0, 0, 1.5f));
+		EngineLoop.RunFrames(2);
+		PlayerValues.SetSpecialBought(4);
+		PlayerValues.SetSpecialBought(0);
+
+		foreach (bool sword in new[] { false, true })
+		{
+			PlayerValues.IsSwordFound = sword;
+			PlayerValues.AttemptToSelectSword(true);
+			EngineLoop.RunFrames(1);
+			Click(player, enemy, true);
+			Assert.Equal(1, player.CharacterAnimator.GetInteger(AnimatorHashes.heavyAttackHash));
+			player.SendMessage("OnHeavyAttackEnded");
+		}
+	}
+
+	[Fact]
 	public void PatrolMembersFollowTheirLeaderAlongTheWaypoints()
 	{
 		GameObject leader = Scene.Make("Patrol", Vector3.zero);
