@@ -695,7 +695,6 @@ public class Player : Character
                     addedHealt = Time.deltaTime / data.fullHealthRegenerationTime * maxHealth;
                     health = Mathf.Clamp(health + addedHealt, 0f, maxHealth);
                 }
-				yield return null;
 			}
             // The exhausted flag is switched only when health crosses exhaustedHealtLevel, so the
             // animator bool is not set again on every frame.

@@ -114,6 +114,24 @@ public class CharacterTests : SceneTest
 	}
 
 	[Fact]
+	public void PlayerLeftAloneAfterAHitRegainsHealthAtFullSpeed()
+	{
+		Scene.Camera();
+		Player player = Scene.Player(Vector3.zero);
+		Swordsman enemy = Scene.Swordsman(new Vector3(0, 0, 50));
+		EngineLoop.RunFrames(1);
+		float full = player.health;
+		player.Damage(30, 1, enemy);
+		float health = player.health;
+
+		EngineLoop.RunFrames(60 * (int)player.data.regenerateHealthAfterLastHitTime + 60);
+
+		// Regeneration starts once the no-hit delay has passed and runs for about a second.
+		float perSecond = full / player.data.fullHealthRegenerationTime;
+		Assert.InRange(player.health - health, 0.9f * perSecond, 1.1f * perSecond);
+	}
+
+	[Fact]
 	public void PatrolMembersFollowTheirLeaderAlongTheWaypoints()
 	{
 		GameObject leader = Scene.Make("Patrol", Vector3.zero);
