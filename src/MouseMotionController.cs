@@ -366,7 +366,6 @@ public class MouseMotionController : MonoBehaviour
 	{
 		if( attach != null )
 		{
-			isMovingToTarget = true;
 			MouseTarget.parent = attach.transform;
 			MouseTarget.localPosition = Vector3.zero;
 		}
@@ -487,6 +486,7 @@ public class MouseMotionController : MonoBehaviour
 			yield break;
 		}
 
+		isMovingToTarget = true;
 		MoveToMouse( target );
 		Transform mouseParent = MouseTarget.parent;
 		// The loop ends early if MouseTarget is reparented, meaning another command took over.

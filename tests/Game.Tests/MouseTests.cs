@@ -75,4 +75,26 @@ public class MouseTests : SceneTest
 		Assert.InRange(Vector3.Angle(enemy.transform.position - player.transform.position, motion.MovementVector), 0, 20);
 		NotificationCenter.RemoveObserver(listener, MouseController.NotificationOnMouseHit);
 	}
+
+	[Fact]
+	public void AfterAMoveTowardOneObjectAnAttackOnAFarOneStillWalksThereAndHits()
+	{
+		Scene.Camera();
+		Player player = Scene.Player(Vector3.zero);
+		DestructableScript behind = Scene.Barrel(new Vector3(0, 0, -8));
+		DestructableScript ahead = Scene.Barrel(new Vector3(0, 0, 8));
+		PlayerValues.QuickAttackUnlocked = true;
+		EngineLoop.RunFrames(2);
+
+		player.GetComponent<MouseMotionController>().Move(behind.gameObject);
+		EngineLoop.RunFrames(1);
+		var mouse = player.GetComponent<MouseController>();
+		mouse.currentMousePosition = ahead.transform.position;
+		mouse.Attack(ahead.gameObject, false);
+		EngineLoop.RunFrames(1);
+		player.transform.position = new Vector3(0, 0, 7); // where the run animation carries Pier
+		EngineLoop.RunFrames(2);
+
+		Assert.True(player.CharacterAnimator.GetBool(AnimatorHashes.attackHash));
+	}
 }
