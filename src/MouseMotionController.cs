@@ -434,7 +434,7 @@ public class MouseMotionController : MonoBehaviour
 			NavMeshHit closestHit;
 			closestHit = new NavMeshHit();
 			// For an incomplete path, the nearest navmesh point within 100 units is tried instead.
-			bool hasNavigation = NavMesh.SamplePosition( MouseTarget.position, out closestHit, 100, 0 );
+			bool hasNavigation = NavMesh.SamplePosition( MouseTarget.position, out closestHit, 100, -1 );
 			if( hasNavigation )
 			{
 				navPath = new NavMeshPath();
