@@ -266,10 +266,10 @@ public class Player : Character
 	protected override void OnPlayFootstepsAudio(string parametersAsString)
 	{
 		// Expects "name|foot", for example "Step|LeftFoot". Empty entries are dropped, so input
-		// with no foot part leaves one element and indexing the second one throws.
+		// with no foot part leaves one element and the foot is empty.
 		string[] parameters = parametersAsString.Split(new char[] { '|' }, System.StringSplitOptions.RemoveEmptyEntries);
 		string name = parameters[0];
-		string foot = (parameters[1] != null) ? parameters[1] : string.Empty;
+		string foot = (parameters.Length > 1) ? parameters[1] : string.Empty;
 		
 		Vector3 position = transform.position;
 		if (PlayerValues.IsArmorEquipped)
