@@ -43,10 +43,11 @@ public class PlayerParticleScript : MonoBehaviour
 		// Expects "attack;maxFrame", e.g. "3;20"; both parts must parse as integers or nothing
 		// plays.
 		string[] parameterArray = parameters.Split(';');
-		// Fewer than two parts only logs here; parameterArray[1] below then throws.
+		// Fewer than two parts logs and plays nothing.
 		if(parameterArray.Length < 2)
 		{
 			Debug.LogError("You need to add more parameters or make sure you use ; to split the parameters.");
+			return;
 		}
 		int attack;
 		int maxFrame = trailMaxFrame;
@@ -68,9 +69,8 @@ public class PlayerParticleScript : MonoBehaviour
 	{
 		foreach (var wt in weaponTrails)
 		{
-			// Destroys only the trail component; the instantiated trail object stays parented to
-			// the sword.
-			Destroy(wt);
+			// Destroys the instantiated trail object, which is parented to the sword.
+			Destroy(wt.gameObject);
 		}
 		weaponTrails.Clear();
 	}
@@ -134,9 +134,8 @@ public class PlayerParticleScript : MonoBehaviour
 
 	void OnAttackTrailStop(int attack)
 	{
-		bool armedNow = anim.GetBool(AnimatorHashes.armedHash);
-		// Stops only when armed, so trails keep playing if the armed flag drops before this event.
-		if (armedNow && isPlayingTrail)
+		// Stops also when the armed flag dropped before this event, so a new trail can play later.
+		if (isPlayingTrail)
 		{
 			isPlayingTrail = false;
 			foreach(var wt in weaponTrails) {
