@@ -301,7 +301,7 @@ public class PlayerCamera : MonoBehaviour
 			}
 		}
 		
-		if(target != null)
+		if(target != null && pointOfInterest != null)
 		{
 			// Smooths the followed point. Inside FixedUpdate, Time.deltaTime is the fixed step. At
 			// a step of 0.05 s or more, t reaches 1 and the point snaps.
