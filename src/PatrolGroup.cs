@@ -81,6 +81,11 @@ public class PatrolGroup : MonoBehaviour
     void OnDestroy()
     {
         NotificationCenter.RemoveObserver(this, "NotificationOnStealthMissionCompleted", OnStealthMissionCompleted);
+
+        if (Singleton<CharactersController>.Instance != null)
+        {
+            Singleton<CharactersController>.Instance.NpcUnregistered -= OnNpcUnregistered;
+        }
     }
 
     private void OnStealthMissionCompleted(Notification notification)
