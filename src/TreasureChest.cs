@@ -26,10 +26,12 @@ public class TreasureChest : MonoBehaviour
                 Debug.LogError("No unique name has been set for a treasurechest!");
             }
             string hashingInput = UniqueName;
-            MD5 md5 = MD5.Create();
-            byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(hashingInput));
-            string result = Convert.ToBase64String(hash);
-            return result;
+            using (MD5 md5 = MD5.Create())
+            {
+                byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(hashingInput));
+                string result = Convert.ToBase64String(hash);
+                return result;
+            }
         }
     }
 
