@@ -33,13 +33,8 @@ public class TSStartTrigger : MonoBehaviour
 
     void  OnDestroy()
     {
-        if (useCurrentScene == true)
-        {
-            // The name is rebuilt so removal targets the same key; if the loaded level changed
-            // since Start, this key differs from the one added.
-            sceneName = LevelLoader.LoadedLevelName;
-        }
-
+        // The name is rebuilt from the scene name resolved at Start, so removal targets the key
+        // that was added even after the loaded level changed.
         notificationName = string.Format("TSTrigger_{0}_{1}_{2}",sceneName, triggerName, triggerType.ToString());
         NotificationCenter.RemoveObserver(this, notificationName, StartTree);
     }
