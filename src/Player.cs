@@ -676,7 +676,7 @@ public class Player : Character
 	{
 		while (!IsDead())
 		{
-			float addedStamina = Time.deltaTime / data.fullHealthRegenerationTime * maxStamina;
+			float addedStamina = Time.deltaTime / data.fullStaminaRegenerationTime * maxStamina;
 			curStamina = Mathf.Clamp(curStamina + addedStamina, 0, maxStamina);
 			yield return null;
 		}

@@ -448,7 +448,7 @@ public abstract class PlayerCombatController : MonoBehaviour
                     transform.LookAt(col.transform);
                     forceDirection = transform.TransformDirection(forceDirection);
                     transform.rotation = prevRot;
-                    destructableScript.Explode(forceDirection, AttackType);
+                    destructableScript.Explode(forceDirection, 1337);
                     didHitEnemy = true;
                 }
 

@@ -114,21 +114,25 @@ public class CharacterTests : SceneTest
 	}
 
 	[Fact]
-	public void PlayerLeftAloneAfterAHitRegainsHealthAtFullSpeed()
+	public void PlayerLeftAloneAfterAHitRegainsHealthAtFullSpeedAndStaminaAtItsOwn()
 	{
 		Scene.Camera();
 		Player player = Scene.Player(Vector3.zero);
 		Swordsman enemy = Scene.Swordsman(new Vector3(0, 0, 50));
+		player.data.fullStaminaRegenerationTime = 20;
 		EngineLoop.RunFrames(1);
 		float full = player.health;
 		player.Damage(30, 1, enemy);
 		float health = player.health;
+		player.curStamina = 0;
 
 		EngineLoop.RunFrames(60 * (int)player.data.regenerateHealthAfterLastHitTime + 60);
 
 		// Regeneration starts once the no-hit delay has passed and runs for about a second.
 		float perSecond = full / player.data.fullHealthRegenerationTime;
 		Assert.InRange(player.health - health, 0.9f * perSecond, 1.1f * perSecond);
+		// Stamina refills all the while, over its own time: 6 of 20 seconds.
+		Assert.InRange(player.curStamina / player.maxStamina, 0.28f, 0.32f);
 	}
 
 	[Fact]
@@ -333,6 +337,15 @@ public class CharacterTests : SceneTest
 		Assert.Equal(30, armored.health);
 		Assert.True(crate.isBroken);
 		Assert.Equal(50, blessed.health);
+
+		// A sword special breaks them too.
+		DestructableScript box = Scene.Barrel(new Vector3(0, 0, 2.2f));
+		box.canOnlyGetHitBySpecialAttacks = true;
+		PlayerValues.IsSwordFound = true;
+		PlayerValues.AttemptToSelectSword(true);
+		EngineLoop.RunFrames(2);
+		player.SendMessage("OnDoHeavyDamage", 1);
+		Assert.True(box.isBroken);
 	}
 
 	[Fact]
