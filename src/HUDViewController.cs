@@ -14,6 +14,7 @@ public class HUDViewController : MonoBehaviour
     private UIWidget hudMinimap;
 
     private bool dialogShowing = false;
+    private bool mapShowing = false;
     private List<UIRect> showingCollection = new List<UIRect>();
     private List<UIRect> hidingCollection = new List<UIRect>();
 
@@ -91,8 +92,10 @@ public class HUDViewController : MonoBehaviour
             return;
         }
 
-        // Opening the pause panel hides the HUD parts in hudFlag, and closing it shows them again.
-        ShowHideHUDPart(!(bool)notification.Data["show"]);
+        // Opening the pause panel hides the HUD parts in hudFlag, and closing it shows them again;
+        // a close the panel refused (options, quit confirm or world map open) leaves the game paused
+        // and the HUD hidden.
+        ShowHideHUDPart(!(bool)notification.Data["show"] && !GameController.Instance.isPaused);
     }
 
     private void OnPauseQuitCancelled(Notification notification)
@@ -113,8 +116,14 @@ public class HUDViewController : MonoBehaviour
             return;
         }
 
-        // A missing or null "show" value counts as false, which shows the HUD.
+        // A missing or null "show" value counts as false, a close.
         bool show = notification.Data["show"] == null ? false : (bool)notification.Data["show"];
+        // A close while the map is not open, such as the map key in the pause menu, changes nothing.
+        if (!show && !mapShowing)
+        {
+            return;
+        }
+        mapShowing = show;
 
         // Stops any running fades so the new fade starts from the current alpha.
         StopAllCoroutines();

@@ -253,7 +253,9 @@ public class WorldMapViewController : ViewController
 			// Game audio is halved while the map is open and restored on close.
 			AudioController.SetGlobalVolume(0.5f);
 		}
-		else
+		// A close with no map shown, such as the map key under the pause menu's quit confirm or
+		// options, leaves the game paused.
+		else if (worldMapWidget.gameObject.activeSelf)
 		{
 			AudioController.Play("MapClose");
 			GameController.Instance.Unpause ();

@@ -114,4 +114,39 @@ public class WorldMapTests : MissionTest
 		EngineLoop.RunFrames(3);
 		Assert.Equal(0f, Fog(fog, player.transform.position));
 	}
+
+	[Fact]
+	public void UnderThePauseMenuTheMapKeyAndEscapeLeaveTheGamePausedAndTheHudHidden()
+	{
+		StartNewGame();
+		GameState.Instance.EnableControls = true;
+		BuildMap();
+		var confirm = Menus.Screen<ConfirmQuitViewController>("ConfirmQuit", "btn_yes", "btn_no");
+		var pause = Menus.Screen<PauseViewController>("PausePanel", "btn_options", "btn_quit");
+		pause.confirmQuitViewController = confirm;
+		pause.gameObject.SetActive(true);
+		PlayerValues.hudFlag = TSHUD.HUDPartFlags.Player;
+		GameObject panel = Scene.Make("MainHUDPanel", Vector3.zero);
+		panel.AddComponent<HUDViewController>();
+		UIWidget hud = Menus.Add<UIWidget>(panel.transform, "hud_topleft");
+		panel.SetActive(true);
+		EngineLoop.RunFrames(20);
+		Assert.True(hud.gameObject.activeSelf);
+
+		Menus.Press(KeyCode.Escape);
+		EngineLoop.RunFrames(30);
+		Menus.Press(KeyCode.Tab);
+		EngineLoop.RunFrames(30);
+		Assert.True(pause.gameObject.activeSelf);
+		Assert.False(hud.gameObject.activeSelf);
+
+		Menus.Click(pause, "btn_quit");
+		Menus.Press(KeyCode.Escape);
+		EngineLoop.RunFrames(30);
+		Menus.Press(KeyCode.Tab);
+		EngineLoop.RunFrames(30);
+		Assert.True(confirm.gameObject.activeSelf);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.False(hud.gameObject.activeSelf);
+	}
 }
