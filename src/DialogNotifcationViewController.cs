@@ -73,13 +73,13 @@ public class DialogNotifcationViewController : FENRIREX.ViewController
 		leftName = FindChildWithName<UILabel>("lbl_left_name");
 		leftText = FindChildWithName<UILabel>("lbl_conversation_left");
 
-		Transform TempTransform = FindChildWithName<Transform>("avatars_left");
-		UISprite[] UISpriteArray = TempTransform.GetComponentsInChildren<UISprite>();
+		Transform avatarsParent = FindChildWithName<Transform>("avatars_left");
+		UISprite[] avatarSprites = avatarsParent.GetComponentsInChildren<UISprite>();
 
-		foreach (UISprite ActorLeft in UISpriteArray)
+		foreach (UISprite avatar in avatarSprites)
 		{
 			// Sprites must have unique names under "avatars_left", or Dictionary.Add throws.
-			avatarsLeft.Add(ActorLeft.name, ActorLeft);
+			avatarsLeft.Add(avatar.name, avatar);
 		}
 
 		rightTextboxWidget = FindChildWithName<UIWidget>("conversation_textbox_right");
@@ -87,12 +87,12 @@ public class DialogNotifcationViewController : FENRIREX.ViewController
 		rightName = FindChildWithName<UILabel>("lbl_right_name");
 		rightText = FindChildWithName<UILabel>("lbl_conversation_right");
 
-		TempTransform = FindChildWithName<Transform>("avatars_right");
-		UISpriteArray = TempTransform.GetComponentsInChildren<UISprite>();
+		avatarsParent = FindChildWithName<Transform>("avatars_right");
+		avatarSprites = avatarsParent.GetComponentsInChildren<UISprite>();
 		
-		foreach (UISprite ActorRight in UISpriteArray)
+		foreach (UISprite avatar in avatarSprites)
 		{
-			avatarsRight.Add(ActorRight.name, ActorRight);
+			avatarsRight.Add(avatar.name, avatar);
 		}
 		
 		DisableSprites(avatarsLeft.Values.ToArray());
@@ -275,8 +275,8 @@ public class DialogNotifcationViewController : FENRIREX.ViewController
 			List<NPC> npcsWithTheActorsName = CharactersController.GetNPCsByName(entry.Actor.Name);
 			
 			// Try with object name, gotta love how sloppily our systems are glued together...
-			string object2Name =  SOGameSettings.Instance.GetObjectNameFromActorName(entry.Actor.Name);
-			npcsWithTheActorsName.AddRange(CharactersController.GetNPCsByName(object2Name));
+			string actorObjectName =  SOGameSettings.Instance.GetObjectNameFromActorName(entry.Actor.Name);
+			npcsWithTheActorsName.AddRange(CharactersController.GetNPCsByName(actorObjectName));
 			
 			foreach (var npc in npcsWithTheActorsName)
 			{
@@ -424,8 +424,8 @@ public class DialogNotifcationViewController : FENRIREX.ViewController
 			List<NPC> btcs = CharactersController.GetNPCsByName(conversant.Name);
 			
 			// Try with object name, gotta love how sloppily our systems are glued together...
-			string object2Name =  SOGameSettings.Instance.GetObjectNameFromActorName(conversant.Name);
-			btcs.AddRange(CharactersController.GetNPCsByName(object2Name));
+			string conversantObjectName =  SOGameSettings.Instance.GetObjectNameFromActorName(conversant.Name);
+			btcs.AddRange(CharactersController.GetNPCsByName(conversantObjectName));
 			
 			if (npcDialogStarter != null && !btcs.Contains(npcDialogStarter))
 			{
@@ -613,30 +613,30 @@ public class DialogNotifcationViewController : FENRIREX.ViewController
 		
 		// The name is whatever the localization returns for this key, upper-cased to match the
 		// names set in SetLeftHeadShot and SetRightHeadShot.
-		string shopKeeperNameInEnglish = Singleton<TSLocalization>.Instance.GetTranslation("alternate_actorname_shopkeeper").ToUpper();
+		string localizedShopkeeperName = Singleton<TSLocalization>.Instance.GetTranslation("alternate_actorname_shopkeeper").ToUpper();
 
 		if (currentEntry.IsActorLeft)
 		{
 			// Runs after the headshot has written the name, and overrides it for any character
 			// whose object name starts with "Shopkeeper".
-			if (actorCharacter != null && leftName.text != shopKeeperNameInEnglish && actorCharacter.name.StartsWith("Shopkeeper"))
+			if (actorCharacter != null && leftName.text != localizedShopkeeperName && actorCharacter.name.StartsWith("Shopkeeper"))
 			{
-				leftName.text = shopKeeperNameInEnglish;
+				leftName.text = localizedShopkeeperName;
 			}
-			if (conversantCharacter != null && rightName.text != shopKeeperNameInEnglish && conversantCharacter.name.StartsWith("Shopkeeper"))
+			if (conversantCharacter != null && rightName.text != localizedShopkeeperName && conversantCharacter.name.StartsWith("Shopkeeper"))
 			{
-				rightName.text = shopKeeperNameInEnglish;
+				rightName.text = localizedShopkeeperName;
 			}
 		}
 		else
 		{
-			if (actorCharacter != null && rightName.text != shopKeeperNameInEnglish && actorCharacter.name.StartsWith("Shopkeeper"))
+			if (actorCharacter != null && rightName.text != localizedShopkeeperName && actorCharacter.name.StartsWith("Shopkeeper"))
 			{
-				rightName.text = shopKeeperNameInEnglish;
+				rightName.text = localizedShopkeeperName;
 			}
-			if (conversantCharacter != null && leftName.text != shopKeeperNameInEnglish && conversantCharacter.name.StartsWith("Shopkeeper"))
+			if (conversantCharacter != null && leftName.text != localizedShopkeeperName && conversantCharacter.name.StartsWith("Shopkeeper"))
 			{
-				leftName.text = shopKeeperNameInEnglish;
+				leftName.text = localizedShopkeeperName;
 			}
 		}
 	}
