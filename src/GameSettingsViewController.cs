@@ -87,7 +87,7 @@ public class GameSettingsViewController : ViewController
 	private bool	applyingFromBack;
 	private int		previousResolutionIndex;
 	private int		previousQualityIndex;
-	private bool	previousWindowed;
+	private bool	previousFullScreen;
 
 	// Use this for initialization
 	void Start ()
@@ -649,7 +649,7 @@ public class GameSettingsViewController : ViewController
 		// Restores only the values recorded in ApplySettings. Audio and language stay as applied.
 		gameSettings.ResolutionIndex	= previousResolutionIndex;
 		gameSettings.QualityIndex		= previousQualityIndex;
-		gameSettings.IsFullScreen		= previousWindowed;
+		gameSettings.IsFullScreen		= previousFullScreen;
 		gameSettings.SetResolutionSettings();
 		gameSettings.SaveCurrentSettings();
 
@@ -757,7 +757,7 @@ public class GameSettingsViewController : ViewController
 		// Save the current screen settings before we change them, in case we don't accept the changes and need to revert back
 		previousResolutionIndex		= gameSettings.ResolutionIndex;
 		previousQualityIndex		= gameSettings.QualityIndex;
-		previousWindowed			= gameSettings.IsFullScreen;
+		previousFullScreen			= gameSettings.IsFullScreen;
 
 		// Set the new settings
 		gameSettings.ResolutionIndex	= localSettings.ResolutionIndex;
