@@ -20,22 +20,22 @@ public class HUDViewController : MonoBehaviour
 
     private void Start()
     {
-        GameObject hudPlayerObject = GameObject.Find("hud_topleft");
-        if (hudPlayerObject != null)
+        GameObject hudPartObject = GameObject.Find("hud_topleft");
+        if (hudPartObject != null)
         {
-            hudPlayer = hudPlayerObject.GetComponent<UIWidget>();
+            hudPlayer = hudPartObject.GetComponent<UIWidget>();
         }
 
-        hudPlayerObject = GameObject.Find("gold");
-        if (hudPlayerObject != null)
+        hudPartObject = GameObject.Find("gold");
+        if (hudPartObject != null)
         {
-            hudGold = hudPlayerObject.GetComponent<UIWidget>();
+            hudGold = hudPartObject.GetComponent<UIWidget>();
         }
 
-        hudPlayerObject = GameObject.Find("hud_topright");
-        if (hudPlayerObject != null)
+        hudPartObject = GameObject.Find("hud_topright");
+        if (hudPartObject != null)
         {
-            hudMinimap = hudPlayerObject.GetComponent<UIWidget>();
+            hudMinimap = hudPartObject.GetComponent<UIWidget>();
         }
 
         NotificationCenter.AddObserver(this, "NotificationShowDialog", OnDialogShowing);
@@ -155,15 +155,15 @@ public class HUDViewController : MonoBehaviour
 
         // Only the lowest three bits are checked, one for each part, so any higher flag bits are
         // ignored.
-        int Size = 3;
+        int partCount = 3;
 
-        for (int i = 0; i < Size; i++)
+        for (int i = 0; i < partCount; i++)
         {
-            // Masks out a single bit; when that bit is not set, temp becomes 0 and the default
+            // Masks out a single bit; when that bit is not set, part becomes 0 and the default
             // case skips it.
-            TSHUD.HUDPartFlags temp = (TSHUD.HUDPartFlags)((int)flag & (1 << i));
+            TSHUD.HUDPartFlags part = (TSHUD.HUDPartFlags)((int)flag & (1 << i));
 
-            switch (temp)
+            switch (part)
             {
                 case TSHUD.HUDPartFlags.Player:
                     hudElement = hudPlayer;

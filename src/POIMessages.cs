@@ -28,26 +28,26 @@ public class POIMessages : MonoBehaviour
         if (notification.Data == null || notification.Data.Count < 1)
             return;
 
-        bool? Show = notification.Data[0] as bool?;
-        POIContainer Container = notification.Data[1] as POIContainer;
+        bool? show = notification.Data[0] as bool?;
+        POIContainer container = notification.Data[1] as POIContainer;
 
-        if (!Show.HasValue)
+        if (!show.HasValue)
             return;
 
         // Hiding changes nothing here; the labels keep the last shown text.
-        if (Show.Value && Container != null)
+        if (show.Value && container != null)
         {
             if (titleLabel)
             {
-                titleLabel.text = Container.title;
+                titleLabel.text = container.title;
             }
             if (textLabel)
             {
-                textLabel.text = Container.text;
+                textLabel.text = container.text;
             }
             if (pictureSprite)
             {
-                pictureSprite.spriteName = Container.picture;
+                pictureSprite.spriteName = container.picture;
             }
         }
     }

@@ -178,13 +178,13 @@ public class TitleHUDViewController : FENRIREX.ViewController
 		{
 			if(missionTitleList.Count > 0)
 			{
-				MissionTitles missionObjective = missionTitleList[0];
+				MissionTitles missionTitles = missionTitleList[0];
 				
-				chapterLabel.text = missionObjective.chapterTitle;
-				chapterNameLabel.text = missionObjective.chapterText;
-				chapterCompletedLabel.gameObject.SetActive(missionObjective.completed);
+				chapterLabel.text = missionTitles.chapterTitle;
+				chapterNameLabel.text = missionTitles.chapterText;
+				chapterCompletedLabel.gameObject.SetActive(missionTitles.completed);
 				
-				if(missionObjective.completed == true)
+				if(missionTitles.completed == true)
 				{
 					StartCoroutine(PlayAudioAt(missionAudioTime, "MissionCompleted"));
 					yield return StartCoroutine(PlayWidgetAnimations(missionFadeCurve));
@@ -197,7 +197,7 @@ public class TitleHUDViewController : FENRIREX.ViewController
 				
 				// The entry is removed only after its fade finishes, so anything added meanwhile
 				// waits its turn.
-				missionTitleList.Remove(missionObjective);
+				missionTitleList.Remove(missionTitles);
 			}
 			
 			yield return null;

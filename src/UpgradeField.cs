@@ -400,9 +400,9 @@ public class UpgradeField : MonoBehaviour
 			texIcon.color = Color.white;
 		}
 
-		foreach (Slider sls in sliders)
+		foreach (Slider slider in sliders)
 		{
-			UIProgressBar bar = sls.bar;
+			UIProgressBar bar = slider.bar;
 			UISprite sprite = bar.foregroundWidget.GetComponent<UISprite>();
 			if (!locked)
 			{
