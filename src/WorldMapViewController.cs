@@ -149,8 +149,8 @@ public class WorldMapViewController : ViewController
 		{
 			// Map positions are taken as 0..4096 and scaled to texture pixels; for example 2048 on
 			// a 512 texture gives 256.
-			cx = (int)(((float)cx / 4096.0f) * ((float)tex.width));
-			cy = (int)(((float)cy / 4096.0f) * ((float)tex.height));
+			cx = (int)((cx / MapIndicatorViewer.MapSize) * tex.width);
+			cy = (int)((cy / MapIndicatorViewer.MapSize) * tex.height);
 
 			int texKernelWidth = fogofwarShowableArea.width;
 			int texKernelHalfWidth = texKernelWidth / 2;
@@ -409,8 +409,7 @@ public class WorldMapViewController : ViewController
 	{
 		if(IsKeyCode(key) == false)
 		{
-			string axisName = key;
-			float axisValue = Input.GetAxis(axisName);
+			float axisValue = Input.GetAxis(key);
 			if(invertVal == false)
 			{
 				return axisValue;
@@ -425,7 +424,7 @@ public class WorldMapViewController : ViewController
 	{
 		try
 		{
-			KeyCode keyCode = (KeyCode)System.Enum.Parse(typeof(KeyCode), key);
+			System.Enum.Parse(typeof(KeyCode), key);
 		}
 		catch(System.Exception e) 
 		{
