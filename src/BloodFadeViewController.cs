@@ -168,8 +168,7 @@ public class BloodFadeViewController : ViewController
 		while (currentTime < totalTime)
 		{
 			currentTime += Time.deltaTime;
-			float newVal = getHitCurve.Evaluate(currentTime);
-			getHitTexture.alpha = newVal;
+			getHitTexture.alpha = getHitCurve.Evaluate(currentTime);
 			yield return null;
 		}
 		// Forces the flash off, since the last evaluated frame may land past the curve's end with

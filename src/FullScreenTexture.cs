@@ -23,6 +23,6 @@ public class FullScreenTexture : MonoBehaviour
         }
         // Draws over the whole screen, so the fade texture stays visible while the scene changes.
         GUI.depth = 2000;
-        GUI.DrawTexture(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height), this.ScreenTexture);
+        GUI.DrawTexture(new Rect(0f, 0f, Screen.width, Screen.height), this.ScreenTexture);
     }
 }

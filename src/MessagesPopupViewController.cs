@@ -136,8 +136,7 @@ public class MessagesPopupViewController : ViewController
             // The localized text may hold a literal backslash followed by N, which becomes a real
             // line break here; the uppercase option runs first, so a lowercase backslash-n
             // sequence is not converted.
-            string tmp = Messages.Replace("\\N", "\n");
-            messageLabel.text = tmp;
+            messageLabel.text = Messages.Replace("\\N", "\n");
         }
     }
 

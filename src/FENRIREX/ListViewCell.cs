@@ -113,8 +113,7 @@ namespace FENRIREX
 			{
 				if (child.name == childName)
 				{
-					T obj = child.GetComponent<T>();
-					return obj;
+					return child.GetComponent<T>();
 				}
 
 				T childObj = FindChildWithName<T>(child, childName);
