@@ -45,9 +45,9 @@ public class CDForceCloseTo : TSBaseScript
                 LevelLoader.LoadedLevelName, 
                 closeToMissionObject
                 );
-            var mo = MissionObjectsManager.GetObject(objectName);
-            if (mo != null) {
-                closeToObject = mo.gameObject;
+            var missionObject = MissionObjectsManager.GetObject(objectName);
+            if (missionObject != null) {
+                closeToObject = missionObject.gameObject;
             }
         }
 
@@ -76,17 +76,17 @@ public class CDForceCloseTo : TSBaseScript
             );
         Vector3 finalPos = Vector3.zero;
 
-        NavMeshHit navMeshHit1, navMeshHit2;
+        NavMeshHit moverHit, targetHit;
         // Both points are snapped to the Default navmesh layer within a radius of 999 before the
         // path is calculated.
         int layerMask = 1 << NavMesh.GetNavMeshLayerFromName("Default");
-        bool hasPos1 = NavMesh.SamplePosition(objectToMove.transform.position, out navMeshHit1, 999f, layerMask);
-        bool hasPos2 = NavMesh.SamplePosition(closeToObject.transform.position, out navMeshHit2, 999f, layerMask);
+        bool moverOnNavMesh = NavMesh.SamplePosition(objectToMove.transform.position, out moverHit, 999f, layerMask);
+        bool targetOnNavMesh = NavMesh.SamplePosition(closeToObject.transform.position, out targetHit, 999f, layerMask);
 
         NavMeshPath path = new NavMeshPath();
-        if (hasPos1 && hasPos2)
+        if (moverOnNavMesh && targetOnNavMesh)
         {
-            NavMesh.CalculatePath(navMeshHit1.position, navMeshHit2.position, layerMask, path);
+            NavMesh.CalculatePath(moverHit.position, targetHit.position, layerMask, path);
         }
 
         // With a full path, the mover lands 1 to 3 units before the end, back along the last
