@@ -19,8 +19,8 @@ public class CDMoveObjectTowards:TSBaseScript
 			
 			// Mission objects are registered per level, so the key is the loaded level name, an
 			// underscore, then objectToMove.
-			MissionObject moveObjmo = MissionObjectsManager.GetObject(scene + "_" + objectToMove);
-			if (null !=moveObjmo &&  !((Component)moveObjmo).gameObject.activeSelf)
+			MissionObject missionObjectToMove = MissionObjectsManager.GetObject(scene + "_" + objectToMove);
+			if (null !=missionObjectToMove &&  !missionObjectToMove.gameObject.activeSelf)
 			{
 				UnityEngine.Debug.LogError("The object to be moved is inactive!");
 				FireNext();
@@ -30,21 +30,21 @@ public class CDMoveObjectTowards:TSBaseScript
 			GameObject  targetObj;
 			// The player is matched by its component name, so it is found even when a name lookup
 			// on the scene would not return it.
-			if(moveToObjectInScene == ((Component)Singleton<CharactersController>.Instance.player).name)
+			if(moveToObjectInScene == Singleton<CharactersController>.Instance.player.name)
 			{
-				targetObj =((Component)Singleton<CharactersController>.Instance.player).gameObject;
+				targetObj =Singleton<CharactersController>.Instance.player.gameObject;
 			}else{
 				targetObj = UnityEngine.GameObject.Find (moveToObjectInScene);
 			}
 			
-			if (moveObjmo==null || targetObj==null)
+			if (missionObjectToMove==null || targetObj==null)
 			{
 				UnityEngine.Debug.LogError ("unable to find objectToMove and/or moveToObjectInScene");
 				FireNext();
 				return;
 			}
 			
-			NPC[] NPCs = ((Component)moveObjmo).GetComponentsInChildren<NPC>();
+			NPC[] NPCs = missionObjectToMove.GetComponentsInChildren<NPC>();
 			
 			// GetComponentsInChildren returns an empty array rather than null, so an object with
 			// no NPC passes this check and nothing runs.

@@ -32,7 +32,7 @@ public class CDTeleportObject:TSBaseScript
 			//get player if must
 			if     (objectToMove =="Pier")
 			{
-				moveObj =((Component)Singleton<CharactersController>.Instance.player).gameObject;
+				moveObj =Singleton<CharactersController>.Instance.player.gameObject;
 			}
 			
 			
