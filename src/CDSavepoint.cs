@@ -30,7 +30,7 @@ public class CDSavepoint : TSBaseScript
         string savePointName = this.transform.name;
 
         Hashtable notificationValues = new Hashtable();
-        notificationValues["showSpinner"] = (object)this.showSpinner;
+        notificationValues["showSpinner"] = this.showSpinner;
         // The spinner notification is posted before saving so listeners can show it during the
         // save.
         NotificationCenter.PostNotification("NotificationShowSavingSpinner", this, notificationValues);

@@ -15,8 +15,7 @@ public static class JsonUtil {
 	}
 
 	public static T FromJson<T>(string jsonString) {
-        T json = JsonReader.Deserialize<T>(jsonString);
-        return json; 
+        return JsonReader.Deserialize<T>(jsonString);
 	}
 
 	public static string ToJson(object obj) {

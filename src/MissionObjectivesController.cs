@@ -265,8 +265,7 @@ public class MissionObjectivesController : Singleton<MissionObjectivesController
         {
             if (!objective.Value)
             {
-                MissionObjective container = DialogCenter.GetObjectiveContainer(objective.Key);
-                return container;
+                return DialogCenter.GetObjectiveContainer(objective.Key);
             }
         }
         return null;

@@ -253,7 +253,7 @@ public class MissionObjectsManager : Singleton<MissionObjectsManager>
     {
         if (objectsInActiveScene.ContainsKey(missionObjectName))
         {
-            return objectsInActiveScene[missionObjectName] as MissionObject;
+            return objectsInActiveScene[missionObjectName];
         }
 
         return null;
@@ -344,14 +344,12 @@ public class MissionObjectsManager : Singleton<MissionObjectsManager>
 
     public string StatesToJSONInController()
     {
-        string json = JSON.JsonEncode(objectStates);
-        return json;
+        return JSON.JsonEncode(objectStates);
     }
 
     public string TeleportsToJSONInController()
     {
-        string json = JSON.JsonEncode(objectTeleports);
-        return json;
+        return JSON.JsonEncode(objectTeleports);
     }
 
     public void StatesFromJSONFromController(string json)
