@@ -90,7 +90,7 @@ public class DialogCenter : Singleton<DialogCenter>
     /// </summary>
     private string GetAreaNameFromCenter(string levelName)
     {
-        string text = string.Empty;
+        string areaName = string.Empty;
 
         // Looping through all the area title groups
         foreach (SOAreaTitles.AreaTitle areaTitle in soAreaTitles.AreaTitles)
@@ -103,19 +103,19 @@ public class DialogCenter : Singleton<DialogCenter>
                 {
                     string key = string.Format("areatitles_{0}", SOAreaTitles.GetKey(LevelLoader.LoadedLevelName));
 
-                    text = Singleton<TSLocalization>.Instance.GetTranslation(key);
+                    areaName = Singleton<TSLocalization>.Instance.GetTranslation(key);
                 }
             }
 
             // Stops at the first group that gave a non-empty translation, so a scene listed in
             // several groups takes the first one.
-            if (!string.IsNullOrEmpty(text))
+            if (!string.IsNullOrEmpty(areaName))
             {
                 break;
             }
         }
 
-        return text;
+        return areaName;
     }
 
 

@@ -117,7 +117,7 @@ public class LevelLoader : Singleton<LevelLoader> {
 	}
 	
 	
-	private void OnFadeOutSFX(Notification obj) { AudioController.StopCategory("SFX", SOGameSettings.Instance.fadeOutTimeSFX); }
+	private void OnFadeOutSFX(Notification notification) { AudioController.StopCategory("SFX", SOGameSettings.Instance.fadeOutTimeSFX); }
 	
 	public AsyncOperation LoadLevelASync(string sceneName)
 	{

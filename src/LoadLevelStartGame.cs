@@ -36,8 +36,8 @@ public class LoadLevelStartGame : MonoBehaviour
     public static void CreateAndLoadScene(Texture fadeTexture)
     {
         Singleton<GameState>.Instance.EnableControls = false;
-        GameObject gameObject = new GameObject("LoadLevelStartGame");
-        LoadLevelStartGame loadLevelStartGame = gameObject.AddComponent<LoadLevelStartGame>();
+        GameObject loaderObject = new GameObject("LoadLevelStartGame");
+        LoadLevelStartGame loadLevelStartGame = loaderObject.AddComponent<LoadLevelStartGame>();
         loadLevelStartGame.fadeTexture = fadeTexture;
         loadLevelStartGame.StartCoroutine("LoadScene");
     }

@@ -152,12 +152,12 @@ public class MissionObjectsDataContainer : Singleton<MissionObjectsDataContainer
 				else
 				{
                     // else find its mapObject
-					SOMissionObjectsData.MapObject m = data.FindMapObject(itemName);
-					if (m != null)
+					SOMissionObjectsData.MapObject mapObject = data.FindMapObject(itemName);
+					if (mapObject != null)
 					{
 						// A name that is found and not marked for removal has its entry replaced,
 						// so the list holds no duplicates.
-						MissionTarget target = new MissionTarget(m, targetdata.imageName);
+						MissionTarget target = new MissionTarget(mapObject, targetdata.imageName);
 						missionTargets[missionTargets.IndexOf(found)] = target;
 					}
 				}
@@ -165,10 +165,10 @@ public class MissionObjectsDataContainer : Singleton<MissionObjectsDataContainer
             // or simply add
 			else if (toRemove == false)
 			{
-				SOMissionObjectsData.MapObject m = data.FindMapObject(itemName);
-				if (m != null)
+				SOMissionObjectsData.MapObject mapObject = data.FindMapObject(itemName);
+				if (mapObject != null)
 				{
-					MissionTarget missionTarget = new MissionTarget(m, targetdata.imageName);
+					MissionTarget missionTarget = new MissionTarget(mapObject, targetdata.imageName);
 					missionTargets.Add(missionTarget);
 				}
 			}

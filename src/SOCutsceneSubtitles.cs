@@ -54,8 +54,8 @@ public class SOCutsceneSubtitles : ScriptableObject
                 // Until languages are set, every line is an empty string.
                 if(Singleton<TSLocalization>.Instance.IsLanguagesSet == true)
                 {
-                    string l = Singleton<GameController>.Instance.activeLanguageSetting.name;
-                    switch(l)
+                    string languageName = Singleton<GameController>.Instance.activeLanguageSetting.name;
+                    switch(languageName)
                     {
                         // The case labels must match the names of the active language settings
                         // exactly; any name not listed falls back to English.
