@@ -71,16 +71,16 @@ public class Pathfinder
                 }
                 float distance = (source.distance + (source.waypoint.transform.position - neighbour.transform.position).magnitude);
                 // Neighbours outside the controller's list are skipped.
-                PathNode targetWaypoint = allNodes.Find(x => x.waypoint == neighbour);
-                if (targetWaypoint == null)
+                PathNode neighbourNode = allNodes.Find(x => x.waypoint == neighbour);
+                if (neighbourNode == null)
                 {
                     // Was not added?
                     continue;
                 }
-                if (distance < targetWaypoint.distance)
+                if (distance < neighbourNode.distance)
                 {
-                    targetWaypoint.distance = distance;
-                    targetWaypoint.previous = source;
+                    neighbourNode.distance = distance;
+                    neighbourNode.previous = source;
                 }
             }
             unvisited.Sort(delegate(PathNode a, PathNode b)
@@ -92,18 +92,18 @@ public class Pathfinder
 
         // A goal that cannot be reached keeps previous as null, so the walk back hits null and
         // returns an empty list.
-        PathNode node2 = allNodes.Find(x => x.waypoint == goal);
-        if(node2 == null)
+        PathNode current = allNodes.Find(x => x.waypoint == goal);
+        if(current == null)
         {
             Debug.LogError("Could not find path from " + start + " to " + goal + ", this is likely due to mission script disabled waypoints");
             return new List<Waypoint>();
         }
         //Get path backwards
-        while (node2.waypoint != start)
+        while (current.waypoint != start)
         {
-            path.Add(node2.waypoint);
-            node2 = node2.previous;
-            if(node2 == null)
+            path.Add(current.waypoint);
+            current = current.previous;
+            if(current == null)
             {
                 Debug.LogError("Could not find path from " + start + " to " + goal + ", this is likely due to mission script disabled waypoints");
                 return new List<Waypoint>();
