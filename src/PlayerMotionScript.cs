@@ -46,7 +46,7 @@ public class PlayerMotionScript : MonoBehaviour {
     public static float lastInputTime = 0;
     public static bool isInDialog; //Done to simplify the dialog trigger checks.  Ideally this should be done through notification manager.
 
-    private GameState gameStates;
+    private GameState gameState;
     private Animator anim;
     private PlayerCamera playerCamera;
     private Transform cameraTarget;
@@ -124,7 +124,7 @@ public class PlayerMotionScript : MonoBehaviour {
         NotificationCenter.AddObserver(this, "PlayerSwordSelectedChanged", OnWeaponSet);
         NotificationCenter.AddObserver(this, "NotificationKeyBindingsChanged", OnKeyBindingsChanged);
 
-        gameStates = GameState.Instance;
+        gameState = GameState.Instance;
         playerCamera = CharactersController.Instance.playerCamera;
         // An unarmed controller is made here only so that SetWeapon and EquipPlough below always
         // have something to destroy and replace. playerCombatController is never null after Start.
@@ -209,14 +209,14 @@ public class PlayerMotionScript : MonoBehaviour {
     }
 
     private void OnNavigationButton(bool show) {
-        if (isMovingOutOfScreen || !gameStates.EnableControls) return;
+        if (isMovingOutOfScreen || !gameState.EnableControls) return;
         Hashtable info = new Hashtable();
         info["show"] = show;
         NotificationCenter.PostNotification("NotificationShowWorldMap", this, info);
     }
 
     private void OnPauseButton(bool paused) {
-        if (isMovingOutOfScreen || !gameStates.EnableControls) return;
+        if (isMovingOutOfScreen || !gameState.EnableControls) return;
         Hashtable info = new Hashtable();
         info["show"] = paused;
         NotificationCenter.PostNotification("NotificationShowPausePanel", this, info);
@@ -276,7 +276,7 @@ public class PlayerMotionScript : MonoBehaviour {
     public void KickChestOpen(TreasureChest chest) {
         // Controls stay disabled until the kick animation calls OnKickDone. If that event never
         // fires, input stays locked.
-        gameStates.EnableControls = false;
+        gameState.EnableControls = false;
         Vector3 direction = (chest.transform.position - transform.position).normalized;
         // Flattening after normalizing leaves a vector shorter than 1, which is fine because
         // LookRotation only uses its direction.
@@ -314,7 +314,7 @@ public class PlayerMotionScript : MonoBehaviour {
     public void OnKickDone() {
         anim.SetBool("kickChest", false);
         forceLook = false;
-        gameStates.EnableControls = true;
+        gameState.EnableControls = true;
         if (tempChest != null) {
             tempChest.ChestMissionContinueTrigger();
         }
@@ -384,10 +384,10 @@ public class PlayerMotionScript : MonoBehaviour {
         }
     }
 
-    private void OnDoneSwitching(int expectedHash) {
+    private void OnDoneSwitching(int expectedValue) {
         // The flag is reset only when it still holds the value this switch set. A later switch
         // that started in the meantime is not cut short.
-        if (anim.GetInteger(AnimatorHashes.equippingHash) == expectedHash) {
+        if (anim.GetInteger(AnimatorHashes.equippingHash) == expectedValue) {
             anim.SetInteger(AnimatorHashes.equippingHash, 0);
         }
     }
@@ -458,12 +458,12 @@ public class PlayerMotionScript : MonoBehaviour {
         // The time cutoffs keep the player facing forward during the early part of the hold
         // attacks: before 60% of Attack_04.Hold and before 50% of Attack_4.Hold. The heavy attack
         // holds the facing for its whole length.
-        int hashName4 = Animator.StringToHash("Attack_4.Hold");
-        int hashName04 = Animator.StringToHash("Attack_04.Hold");
+        int hashAttack4Hold = Animator.StringToHash("Attack_4.Hold");
+        int hashAttack04Hold = Animator.StringToHash("Attack_04.Hold");
         int hashHeavy = Animator.StringToHash("Sword_Heavy.Heavy_Attack");
         float time = animatorState.normalizedTime;
-        if (animatorState.nameHash == hashName04 && time < 0.6f
-            || animatorState.nameHash == hashName4 && time < 0.5f
+        if (animatorState.nameHash == hashAttack04Hold && time < 0.6f
+            || animatorState.nameHash == hashAttack4Hold && time < 0.5f
             || animatorState.nameHash == hashHeavy) {
             return true;
         }    
@@ -706,7 +706,7 @@ public class PlayerMotionScript : MonoBehaviour {
             if (PlayerValues.ActiveControllerType == ControllerType.KeyboardMouse) {
                 mouseMotionController.SetMouseTarget(outOfScreenPosition);
             }
-        } else if (!gameStates.EnableControls || this.IsTalking()) {
+        } else if (!gameState.EnableControls || this.IsTalking()) {
             mouseMotionController.ResetMouseTarget();
             this.StopMoving();
         } else {
@@ -724,7 +724,7 @@ public class PlayerMotionScript : MonoBehaviour {
             // input is.
             movementVector = outOfScreenPosition - transform.position;
             movementVector.y = 0;
-        } else if (!gameStates.EnableControls || this.IsTalking()) {
+        } else if (!gameState.EnableControls || this.IsTalking()) {
             this.StopMoving();
         } else {
             float arcAngle = 0;
@@ -778,7 +778,7 @@ public class PlayerMotionScript : MonoBehaviour {
             NotificationCenter.PostNotification(NotificationUseInput, this);
             return;
         }
-        if (!gameStates.EnableControls || isMovingOutOfScreen || this.IsTalking()) return;
+        if (!gameState.EnableControls || isMovingOutOfScreen || this.IsTalking()) return;
         
         mouseMotionController.Attack(target, this.mouseController.currentMousePosition, forceAttack);       
 	}
@@ -787,7 +787,7 @@ public class PlayerMotionScript : MonoBehaviour {
         lastInputTime = Time.time;
 
         // Attack pressed
-        if (!gameStates.EnableControls || isMovingOutOfScreen || this.IsTalking()) return;  
+        if (!gameState.EnableControls || isMovingOutOfScreen || this.IsTalking()) return;  
         
         this.DoCombatAttack();        
     }
@@ -797,7 +797,7 @@ public class PlayerMotionScript : MonoBehaviour {
         lastInputTime = Time.time;
 
         // Special pressed        
-        if (!gameStates.EnableControls || isMovingOutOfScreen || this.IsTalking()) return;
+        if (!gameState.EnableControls || isMovingOutOfScreen || this.IsTalking()) return;
 
         if (player.SelectedPrimarySpecialAttack == null) {
             return;
@@ -845,7 +845,7 @@ public class PlayerMotionScript : MonoBehaviour {
         }
 
         // Use pressed
-        if (!gameStates.EnableControls || isMovingOutOfScreen) {
+        if (!gameState.EnableControls || isMovingOutOfScreen) {
             return;
         }
 
