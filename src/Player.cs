@@ -378,10 +378,10 @@ public class Player : Character
 	{
 		// Bonus indices 0 and 1 are the health upgrades and 2 and 3 are the stamina upgrades. The
 		// second tier takes priority over the first, and data.upgrades is indexed the same way.
-		bool buyBonusHealth1Bought = PlayerValues.IsBonusBought(0);
-		bool buyBonusHealth2Bought = PlayerValues.IsBonusBought(1);
-		bool buyBonusStamina1Bought = PlayerValues.IsBonusBought(2);
-		bool buyBonusStamina2Bought = PlayerValues.IsBonusBought(3);
+		bool buyBonusHealth1Bought = PlayerValues.IsBonusBought(PlayerValues.BonusType.HpUpgrade);
+		bool buyBonusHealth2Bought = PlayerValues.IsBonusBought(PlayerValues.BonusType.HP1);
+		bool buyBonusStamina1Bought = PlayerValues.IsBonusBought(PlayerValues.BonusType.StaminaUpgrade);
+		bool buyBonusStamina2Bought = PlayerValues.IsBonusBought(PlayerValues.BonusType.Stamina1);
 		
 		if (buyBonusHealth2Bought)
 		{
@@ -480,8 +480,8 @@ public class Player : Character
 				PlayerValues.SetSpecialUnlocked(5, true);
 				PlayerValues.SetSpecialUnlocked(6, true);
 				PlayerValues.SetSpecialUnlocked(7, true);
-				PlayerValues.SetBonusUnlocked(0, true);
-				PlayerValues.SetBonusUnlocked(2, true);
+				PlayerValues.SetBonusUnlocked(PlayerValues.BonusType.HpUpgrade, true);
+				PlayerValues.SetBonusUnlocked(PlayerValues.BonusType.StaminaUpgrade, true);
 			}
 			if (Input.GetKeyDown(KeyCode.F11))
 			{
@@ -493,10 +493,10 @@ public class Player : Character
 				PlayerValues.SetSpecialBought(5, true);
 				PlayerValues.SetSpecialBought(6, true);
 				PlayerValues.SetSpecialBought(7, true);
-				PlayerValues.SetBonusBought(0, true);
-				PlayerValues.SetBonusBought(1, true);
-				PlayerValues.SetBonusBought(2, true);
-				PlayerValues.SetBonusBought(3, true);
+				PlayerValues.SetBonusBought(PlayerValues.BonusType.HpUpgrade, true);
+				PlayerValues.SetBonusBought(PlayerValues.BonusType.HP1, true);
+				PlayerValues.SetBonusBought(PlayerValues.BonusType.StaminaUpgrade, true);
+				PlayerValues.SetBonusBought(PlayerValues.BonusType.Stamina1, true);
 				NotificationCenter.PostNotification("NotificationBoughtBonusUpgrade", this);
 			}
 		}
