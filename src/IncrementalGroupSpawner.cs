@@ -68,7 +68,7 @@ public class IncrementalGroupSpawner : MonoBehaviour
         }
 		
         // Example: spawnTime 6 with 3 groups gives 2 seconds per group.
-        float intervalPerGroup = this.spawnTime / (float)groupSizes.Count;
+        float intervalPerGroup = this.spawnTime / groupSizes.Count;
         float startTime = Time.time;
         float currentTime = startTime;
 		

@@ -351,7 +351,7 @@ public abstract class PlayerCombatController : MonoBehaviour
 
         Vector3 worldSpherePosition = transform.TransformPoint(attackData.spherePosition);
         Collider[] collidersInRange = Physics.OverlapSphere(worldSpherePosition, attackData.range,
-            (int)player.data.playerHitLayerMask);
+            player.data.playerHitLayerMask);
 
         var validColliders = new System.Collections.Generic.List<Collider>();
         for (int i = 0; i < collidersInRange.Length; i++)
