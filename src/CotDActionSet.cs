@@ -153,7 +153,6 @@ public class CotDActionSet : PlayerActionSet
     public static string ResetActionSetToDefault()
     {
         var actionSet = CreateDefaultActionSet();
-        var dataString = actionSet.Save();
-        return dataString;
+        return actionSet.Save();
     }
 }

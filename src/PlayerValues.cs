@@ -840,8 +840,7 @@ public static class PlayerValues
 	    saveData.mouseTargetPosition = (Singleton<CharactersController>.Instance.player.transform.position + Singleton<CharactersController>.Instance.player.transform.forward).ToString();
 
 		// Serialize it
-		string theJson = JsonUtil.ToJson(saveData);
-		return theJson;
+		return JsonUtil.ToJson(saveData);
 	}
 
 	public static void LoadData(string json)

@@ -25,12 +25,10 @@ public class TreasureChest : MonoBehaviour
             {
                 Debug.LogError("No unique name has been set for a treasurechest!");
             }
-            string hashingInput = UniqueName;
             using (MD5 md5 = MD5.Create())
             {
-                byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(hashingInput));
-                string result = Convert.ToBase64String(hash);
-                return result;
+                byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(UniqueName));
+                return Convert.ToBase64String(hash);
             }
         }
     }
