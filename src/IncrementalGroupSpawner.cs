@@ -127,8 +127,8 @@ public class IncrementalGroupSpawner : MonoBehaviour
 			spawnedGO.transform.localRotation = Quaternion.identity;
 			spawnedGO.transform.position = this.GetRandomPosition();
 
-            NPC component = spawnedGO.GetComponent<NPC>();
-            if (component != null)
+            NPC npc = spawnedGO.GetComponent<NPC>();
+            if (npc != null)
             {
                 // Offsets are 0 or more on each axis and are taken in the target's local space.
                 Vector3 randomOffset = new Vector3(Random.Range(0F, this.moveOffsetRandomness), Random.Range(0F, this.moveOffsetRandomness), Random.Range(0F, this.moveOffsetRandomness));
@@ -140,10 +140,10 @@ public class IncrementalGroupSpawner : MonoBehaviour
                 if (NavMesh.SamplePosition(target, out hit, 3f, walkableLayer))
                 {
                     //Then we can walk to this sampled position instead.
-                    component.RunToTarget(hit.position, UnityEngine.Random.Range(0F, 0.5F), true, this.forceRunToTarget, false);
+                    npc.RunToTarget(hit.position, UnityEngine.Random.Range(0F, 0.5F), true, this.forceRunToTarget, false);
                 }else{
                     //Or we walk to the original target if a fitting position could not be found.
-                    component.RunToTarget(this.moveTargetAfterSpawn.TransformPoint(randomOffset), UnityEngine.Random.Range(0F, 0.5F), true, this.forceRunToTarget, false);
+                    npc.RunToTarget(this.moveTargetAfterSpawn.TransformPoint(randomOffset), UnityEngine.Random.Range(0F, 0.5F), true, this.forceRunToTarget, false);
                 }
             }
             amountToSpawn--;

@@ -173,9 +173,9 @@ public class WaypointsController : Singleton<WaypointsController>
     {
         // Only waypoints registered before this Start runs get routes; later registrations have no
         // precomputed paths.
-        var list = waypoints.FindAll (x => x.GetType () == typeof (InterestWaypoint));
+        var interestpoints = waypoints.FindAll (x => x.GetType () == typeof (InterestWaypoint));
         foreach (var waypoint in waypoints) {
-            foreach (var interestpoint in list) {
+            foreach (var interestpoint in interestpoints) {
                 if (interestpoint == waypoint)
                     continue;
 
