@@ -330,7 +330,7 @@ public class PlayerCamera : MonoBehaviour
 			float angle = elapsed * (shakeOccurance * 2 * Mathf.PI);
 			float rateOfDecay = shakeFalloffCurve.Evaluate(elapsed);
 			
-			float scalar = System.Convert.ToSingle(Mathf.Sin(angle) * shakeForce * rateOfDecay);
+			float scalar = Mathf.Sin(angle) * shakeForce * rateOfDecay;
 			
 			Vector3 shakeOffset = scalar * transform.up;
 		
