@@ -16,25 +16,25 @@ public class FireDamage : MonoBehaviour
 	/// </summary>
 	public void OnTriggerStay(Collider other)
 	{
-		Character componentInParent = other.GetComponent<Character>();
-		if (componentInParent == null)
+		Character character = other.GetComponent<Character>();
+		if (character == null)
 		{
 			return;
 		}
-		if (this.charactersDamageTime.ContainsKey(componentInParent))
+		if (this.charactersDamageTime.ContainsKey(character))
 		{
 			// The first contact deals damage at once; after that, a hit is skipped until
 			// dealDamageTime has passed since the last one.
-			if (Time.fixedTime - this.charactersDamageTime[componentInParent] < this.soFireDamage.dealDamageTime)
+			if (Time.fixedTime - this.charactersDamageTime[character] < this.soFireDamage.dealDamageTime)
 			{
 				return;
 			}
-			this.charactersDamageTime[componentInParent] = Time.fixedTime;
+			this.charactersDamageTime[character] = Time.fixedTime;
 		}
 		else
 		{
-			this.charactersDamageTime.Add(componentInParent, Time.fixedTime);
+			this.charactersDamageTime.Add(character, Time.fixedTime);
 		}
-		componentInParent.Damage(this.soFireDamage.damage, 0, componentInParent);
+		character.Damage(this.soFireDamage.damage, 0, character);
 	}
 }

@@ -152,10 +152,10 @@ public class ObjectHighlighting : MissionObject
 
 		// The mission state also enables or disables an ItemTrigger on the same object, when
 		// present.
-		ItemTrigger i = GetComponent<ItemTrigger>();
-		if(i != null)
+		ItemTrigger itemTrigger = GetComponent<ItemTrigger>();
+		if(itemTrigger != null)
 		{
-			i.enabled = state;
+			itemTrigger.enabled = state;
 		}
 	}
 }
