@@ -127,8 +127,8 @@ public class DestructableScript : MonoBehaviour
     /// </summary>
     IEnumerator WaitForSleepRoutine(float maxTime)
     {
-        float totalTime = Time.time;
-        while (Time.time - totalTime <= maxTime)
+        float startTime = Time.time;
+        while (Time.time - startTime <= maxTime)
         {
             yield return null;
         }
