@@ -164,21 +164,21 @@ namespace ZENTAVIO
                 return;
             }
 
-            BaseUserStatsProvider user = PSI.Instance.UserStats;
+            BaseUserStatsProvider userStats = PSI.Instance.UserStats;
 
-            if (user == null)
+            if (userStats == null)
             {
                 return;
             }
 
             string statName = achievement.progressStat;
 
-            for (int playerIndex = 0; playerIndex < user.TrackedPlayers.Count; ++playerIndex)
+            for (int playerIndex = 0; playerIndex < userStats.TrackedPlayers.Count; ++playerIndex)
             {
-                ulong playerIdentifier = user.TrackedPlayers[playerIndex];
+                ulong playerIdentifier = userStats.TrackedPlayers[playerIndex];
 
                 int value = 0;
-                bool result = user.TryGetInteger(playerIdentifier, statName, out value);
+                bool result = userStats.TryGetInteger(playerIdentifier, statName, out value);
 
                 // Completion needs the stat read to succeed; CompleteAchievement ignores ids
                 // already completed, so this can run every frame.
@@ -224,21 +224,21 @@ namespace ZENTAVIO
                 return;
             }
 
-            BaseUserStatsProvider user = PSI.Instance.UserStats;
+            BaseUserStatsProvider userStats = PSI.Instance.UserStats;
 
-            if (user == null)
+            if (userStats == null)
             {
                 return;
             }
 
             string statName = achievement.progressStat;
 
-            for (int playerIndex = 0; playerIndex < user.TrackedPlayers.Count; ++playerIndex)
+            for (int playerIndex = 0; playerIndex < userStats.TrackedPlayers.Count; ++playerIndex)
             {
-                ulong playerIdentifier = user.TrackedPlayers[playerIndex];
+                ulong playerIdentifier = userStats.TrackedPlayers[playerIndex];
 
                 float value = 0.0f;
-                bool result = user.TryGetFloat(playerIdentifier, statName, out value);
+                bool result = userStats.TryGetFloat(playerIdentifier, statName, out value);
 
                 if (result && value >= achievement.maxFloatValue)
                 {

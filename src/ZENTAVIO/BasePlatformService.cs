@@ -40,11 +40,11 @@ namespace ZENTAVIO
         {
             // The shared data is fetched first, honouring forceReload, so each provider's
             // LoadData(false) reads the same snapshot.
-            IPlatformServiceDataProvider settingsProvider = GetPlatformServiceDataProvider();
+            IPlatformServiceDataProvider dataProvider = GetPlatformServiceDataProvider();
 
-            if (settingsProvider != null)
+            if (dataProvider != null)
             {
-                settingsProvider.GetData(forceReload);
+                dataProvider.GetData(forceReload);
             }
 
 

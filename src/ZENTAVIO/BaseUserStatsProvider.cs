@@ -130,9 +130,9 @@ namespace ZENTAVIO
 			// make sure we are tracking this player
 			if( !trackedPlayers.Contains( playerIdentifier ) )
 			{
-				var tempStats = new List< ulong >( trackedPlayers );
-				tempStats.Add( playerIdentifier );
-				trackedPlayers = new ReadOnlyCollection< ulong >( tempStats );
+				var players = new List< ulong >( trackedPlayers );
+				players.Add( playerIdentifier );
+				trackedPlayers = new ReadOnlyCollection< ulong >( players );
 			}
 
 			var stats = userStats[ playerIdentifier ];
@@ -188,9 +188,9 @@ namespace ZENTAVIO
 			// make sure we are tracking this player
 			if( !trackedPlayers.Contains( playerIdentifier ) )
 			{
-				var tempStats = new List< ulong >( trackedPlayers );
-				tempStats.Add( playerIdentifier );
-				trackedPlayers = new ReadOnlyCollection< ulong >( tempStats );
+				var players = new List< ulong >( trackedPlayers );
+				players.Add( playerIdentifier );
+				trackedPlayers = new ReadOnlyCollection< ulong >( players );
 			}
 
 			var stats = userStats[ playerIdentifier ];
@@ -217,11 +217,11 @@ namespace ZENTAVIO
 
 		private UserStat GetStatByName( ulong playerIdentifier, string statName )
 		{
-			var temp = this.userStats[ playerIdentifier ];
-			for( var i = 0; i < temp.Count; i++ )
+			var stats = this.userStats[ playerIdentifier ];
+			for( var i = 0; i < stats.Count; i++ )
 			{
-				if( temp[ i ].Name == statName )
-					return temp[ i ];
+				if( stats[ i ].Name == statName )
+					return stats[ i ];
 			}
 
 			// check default values if not found in the cache
@@ -254,9 +254,9 @@ namespace ZENTAVIO
 			// stop tracking this player
 			if( trackedPlayers.Contains( playerIdentifier ) )
 			{
-				var tempStats = new List< ulong >( trackedPlayers );
-				tempStats.Remove( playerIdentifier );
-				trackedPlayers = new ReadOnlyCollection< ulong >( tempStats );
+				var players = new List< ulong >( trackedPlayers );
+				players.Remove( playerIdentifier );
+				trackedPlayers = new ReadOnlyCollection< ulong >( players );
 			}
 		}
 	}
