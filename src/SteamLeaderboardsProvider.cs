@@ -276,12 +276,12 @@ public class SteamLeaderboardsProvider : BaseLeaderboardsProvider
         }     
     }
 	
-    public override bool TryGetScores(ulong playerIdentifier, string leaderboardIdentifier, LeaderboardFilterType leaderboardType, BaseLeaderboardsProvider.ScoresResult callback)
+    public override bool TryGetScores(ulong playerIdentifier, string leaderboardIdentifier, LeaderboardFilterType filterType, BaseLeaderboardsProvider.ScoresResult callback)
     {
         bool didSucceed = false;
         if(SteamManager.Initialized)
         {
-            switch(leaderboardType)
+            switch(filterType)
             {
             case LeaderboardFilterType.Global:
                 didSucceed = TryGetScores(leaderboardIdentifier, ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobal, callback);
@@ -309,7 +309,7 @@ public class SteamLeaderboardsProvider : BaseLeaderboardsProvider
         // Falls back to local scores when Steam is off or the filter type is unhandled.
         if(!didSucceed)
         {
-            return base.TryGetScores(playerIdentifier, leaderboardIdentifier, leaderboardType, callback);
+            return base.TryGetScores(playerIdentifier, leaderboardIdentifier, filterType, callback);
         }
         return didSucceed;
     }

@@ -195,7 +195,7 @@ namespace ZENTAVIO
             return true;
         }
 
-        public virtual bool TryGetScores(ulong playerIdentifier, string leaderboardIdentifier, LeaderboardFilterType leaderboardType, 
+        public virtual bool TryGetScores(ulong playerIdentifier, string leaderboardIdentifier, LeaderboardFilterType filterType, 
                                               ScoresResult callback)
         {
             Leaderboard leaderboard = leaderboards.Find(x => x.leaderboardIdentifier == leaderboardIdentifier);
@@ -204,22 +204,22 @@ namespace ZENTAVIO
             {
                 if (callback != null)
                 {
-                    callback(leaderboardIdentifier, leaderboardType, LeaderboardScoreResult.LeaderboardNotFound, new List<Leaderboard.Entry>());
+                    callback(leaderboardIdentifier, filterType, LeaderboardScoreResult.LeaderboardNotFound, new List<Leaderboard.Entry>());
                 }
                 return false;
             }
 
             // Friends is always reported as UnsupportedFilterType.
-            if (leaderboardType == LeaderboardFilterType.Friends)
+            if (filterType == LeaderboardFilterType.Friends)
             {
                 if (callback != null)
                 {
-                    callback(leaderboardIdentifier, leaderboardType, LeaderboardScoreResult.UnsupportedFilterType, new List<Leaderboard.Entry>());
+                    callback(leaderboardIdentifier, filterType, LeaderboardScoreResult.UnsupportedFilterType, new List<Leaderboard.Entry>());
                 }
                 return false;
             }
 
-            if (leaderboardType != LeaderboardFilterType.Global)
+            if (filterType != LeaderboardFilterType.Global)
             {
                 Leaderboard.Entry playerEntry = leaderboard.entries.Find( x => x.playerIdentifier == playerIdentifier);
 
@@ -227,24 +227,24 @@ namespace ZENTAVIO
                 {
                     if (callback != null)
                     {
-                        callback(leaderboardIdentifier, leaderboardType, LeaderboardScoreResult.PlayerNotFound, new List<Leaderboard.Entry>());
+                        callback(leaderboardIdentifier, filterType, LeaderboardScoreResult.PlayerNotFound, new List<Leaderboard.Entry>());
                     }
                     return false;
                 }
 
-                if (leaderboardType == LeaderboardFilterType.UserOnly)
+                if (filterType == LeaderboardFilterType.UserOnly)
                 {
                     List<Leaderboard.Entry> foundEntries = new List<Leaderboard.Entry>();
                     foundEntries.Add(playerEntry);
 
                     if (callback != null)
                     {
-                        callback(leaderboardIdentifier, leaderboardType, LeaderboardScoreResult.Success, foundEntries);
+                        callback(leaderboardIdentifier, filterType, LeaderboardScoreResult.Success, foundEntries);
                     }
                     return true;
                 }
 
-                if (leaderboardType == LeaderboardFilterType.GlobalAroundUser)
+                if (filterType == LeaderboardFilterType.GlobalAroundUser)
                 {
                     List<Leaderboard.Entry> foundEntries = new List<Leaderboard.Entry>();
 
@@ -261,7 +261,7 @@ namespace ZENTAVIO
 
                     if (callback != null)
                     {
-                        callback(leaderboardIdentifier, leaderboardType, LeaderboardScoreResult.Success, foundEntries);
+                        callback(leaderboardIdentifier, filterType, LeaderboardScoreResult.Success, foundEntries);
                     }
                     return true;
                 }
@@ -280,7 +280,7 @@ namespace ZENTAVIO
 
                 if (callback != null)
                 {
-                    callback(leaderboardIdentifier, leaderboardType, LeaderboardScoreResult.Success, foundEntries);
+                    callback(leaderboardIdentifier, filterType, LeaderboardScoreResult.Success, foundEntries);
                 }
                 return true;
             }
