@@ -162,11 +162,11 @@ public class AchievementsController : MonoBehaviour
     }
 
     /// <summary>
-    /// The parameter counts points of interest despite its name; 14 or more award it.
+    /// The parameter counts points of interest; 14 or more award it.
     /// </summary>
-    public static void FoundAllPOIs(int amountOfChestsLooted, uint playerNumber = 0)
+    public static void FoundAllPOIs(int amountOfPOIsFound, uint playerNumber = 0)
     {
-        if (amountOfChestsLooted >= RequiredPOIsForAll)
+        if (amountOfPOIsFound >= RequiredPOIsForAll)
         {
             AwardAchievement(achievementPOIsAll, playerNumber);
         }
