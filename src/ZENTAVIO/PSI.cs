@@ -104,14 +104,14 @@ namespace ZENTAVIO
 		/// <summary>
 		/// creates the platform service and the game data provider, then initializes the service and loads all of its providers
 		/// </summary>
-		public BasePlatformService CreateService<PlatformServiceType, AchievementProvider>()
+		public BasePlatformService CreateService<PlatformServiceType, GameDataProviderType>()
 		where PlatformServiceType : BasePlatformService, new()
-		where AchievementProvider : IGameDataProvider, new()
+		where GameDataProviderType : IGameDataProvider, new()
 		{
-			UnityEngine.Debug.Log( "ZENTAVIO: Creating platform service: " + typeof( PlatformServiceType ) + ", and achievement provider: " + typeof( AchievementProvider ) );
+			UnityEngine.Debug.Log( "ZENTAVIO: Creating platform service: " + typeof( PlatformServiceType ) + ", and achievement provider: " + typeof( GameDataProviderType ) );
 	
 			// note, Activator.CreateInstance is slow, so its only downside is slow app launch
-			this.gameDataProvider = new AchievementProvider();
+			this.gameDataProvider = new GameDataProviderType();
 			this.platformService = new PlatformServiceType();
 			platformService.Initialize();
 			platformService.LoadAllProviders( false );
