@@ -87,7 +87,7 @@ namespace FENRIREX
 			OnCellSelected(this);
 		}
 
-		private void SetFocus()
+		private void OnFocus()
 		{
 			IsSelected = true;
 			OnCellSelected(this);
