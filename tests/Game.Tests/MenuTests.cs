@@ -232,7 +232,7 @@ public class MenuTests : SceneTest
 	}
 
 	[Fact]
-	public void AListPlacesItsRowsAndARebuildWithFewerRowsHidesTheRest()
+	public void AListPlacesItsRowsSelectsAFocusedRowAndARebuildWithFewerRowsHidesTheRest()
 	{
 		GameObject go = Scene.Make("List", Vector3.zero);
 		go.AddComponent<UIPanel>().clipSize = new Vector2(200, 100);
@@ -250,29 +250,13 @@ public class MenuTests : SceneTest
 		Assert.Equal(new Vector3(50, -50, 0), cells[1].transform.localPosition);
 		Assert.False(cells[3].gameObject.activeSelf);
 
+		cells[1].interactableElement.SetFocus();
+		Assert.Same(cells[1], list.SelectedCell);
+		Assert.True(cells[1].IsSelected);
+
 		rows = 2;
 		list.UpdateList();
 		Assert.True(cells[1].gameObject.activeSelf);
 		Assert.False(cells[2].gameObject.activeSelf);
-	}
-
-	[Fact]
-	public void KeyboardFocusOnARowSelectsIt()
-	{
-		GameObject go = Scene.Make("List", Vector3.zero);
-		go.AddComponent<UIPanel>().clipSize = new Vector2(200, 100);
-		go.AddComponent<UIScrollView>().movement = UIScrollView.Movement.Vertical;
-		var list = go.AddComponent<ListView>();
-		go.SetActive(true);
-		var prefab = Scene.Make("Cell", Vector3.zero).AddComponent<ListViewCell>();
-		var cells = new ListViewCell[2];
-		list.numberOfRowsForListView = l => 2;
-		list.sizeForCell = (l, i) => new Vector2(100, 50);
-		list.cellForRowAtIndex = (l, i) => cells[i] = l.DequeueOrCreateListViewCell(prefab);
-		list.UpdateList();
-
-		cells[1].interactableElement.SetFocus();
-		Assert.Same(cells[1], list.SelectedCell);
-		Assert.True(cells[1].IsSelected);
 	}
 }
